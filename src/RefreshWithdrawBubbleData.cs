@@ -1,0 +1,16 @@
+public struct RefreshWithdrawBubbleData
+{
+    public bool visible;
+    /// <summary>
+    /// Both cash amounts are strings, so parse them before doing any arithmetic.
+    /// </summary>
+    public string cash_num;
+    public string next_cash_diff;
+
+    public RefreshWithdrawBubbleData(bool flag,string ca,string next)
+    {
+        visible = flag;
+        cash_num = ca;
+        next_cash_diff = next;
+    }
+}

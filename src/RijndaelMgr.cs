@@ -1,0 +1,60 @@
+using System;
+using System.Security.Cryptography;
+using System.Text;
+public class RijndaelMgr
+{
+
+    public static string Encrypt128(string msg, string keys
+    , CipherMode mode = CipherMode.CBC, PaddingMode padding = PaddingMode.PKCS7)
+    {
+        byte[] bytMsg = System.Text.Encoding.ASCII.GetBytes(msg);
+        byte[] bytKey = System.Text.Encoding.ASCII.GetBytes(keys);
+
+        ICryptoTransform desEncrypt = null;
+        using (RijndaelManaged aes = new RijndaelManaged())
+        {
+            aes.Mode = mode;
+            aes.Padding = padding;
+            aes.KeySize = 128;
+            desEncrypt = aes.CreateEncryptor(bytKey, null);
+        }
+
+        byte[] encrypted_byte = desEncrypt.TransformFinalBlock(bytMsg, 0, bytMsg.Length);
+        desEncrypt.Dispose();
+
+        return Convert.ToBase64String(encrypted_byte);
+    }
+
+    public static byte[] Decrypt(byte[] inputBytes, string keys, byte[] Header, CipherMode mode = CipherMode.CBC, PaddingMode padding = PaddingMode.PKCS7)
+    {
+        RijndaelManaged aes = new RijndaelManaged();
+        aes.Key = Encoding.UTF8.GetBytes(keys);
+        aes.Mode = mode;
+        aes.Padding = padding;
+        var decrypt = aes.CreateDecryptor();
+        //返回解密后数据
+        var resultBytes = decrypt.TransformFinalBlock(inputBytes, Header.Length, inputBytes.Length - Header.Length);
+        decrypt.Dispose();
+        return resultBytes;
+    }
+
+    /// <summary>
+    /// AES 解密。
+    /// </summary>
+    /// <param name="inputStr">输入数据。</param>
+    /// <param name="keys">密钥。</param>
+    public static string Decrypt(string inputStr, string keys, byte[] Header, CipherMode mode = CipherMode.CBC, PaddingMode padding = PaddingMode.PKCS7)
+    {
+        RijndaelManaged aes = new RijndaelManaged();
+        aes.Key = Encoding.UTF8.GetBytes(keys);
+        aes.Mode = mode;
+        aes.Padding = padding;
+        var decrypt = aes.CreateDecryptor();
+
+        var inputBytes = Convert.FromBase64String(inputStr);
+        //返回解密后数据
+        var resultBytes = decrypt.TransformFinalBlock(inputBytes, Header.Length, inputBytes.Length - Header.Length);
+        decrypt.Dispose();
+        return Encoding.Default.GetString(resultBytes);
+    }
+}

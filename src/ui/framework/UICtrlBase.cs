@@ -1,0 +1,130 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace ui.framework
+{
+    /// <summary>
+    /// Controller bound to view type T and proxy type P. It receives proxy notifications and owns
+    /// its child controllers.
+    /// </summary>
+    public abstract class UICtrlBase<T, P> : UICtrlBase<T> where T : UIViewBase, new() where P : UIProxyBase, new()
+    {
+        private P m_proxy;
+        private UICtrlBase<T>.UIState m_state;
+
+        /// <summary>
+        /// The proxy calls this with a state code once Attach has set NotifyUI.
+        /// </summary>
+        public abstract void OnProxyNotify(int state);
+
+        /// <summary>
+        /// Returns the live list rather than a copy, so callers can change this controller's
+        /// children.
+        /// </summary>
+        public List<IUICtrlBase> Childs
+        {
+            get
+            {
+                return m_childs;
+            }
+        }
+
+		public override void Attach(UIProxyBase ProxyBase,GameObject root)
+		{
+			// The cast throws if the proxy passed in is not of type P.
+			m_proxy = (P)ProxyBase;
+			// Hooked before base.Attach so the callback is already in place while the base attach
+			// runs.
+			m_proxy.NotifyUI = OnProxyNotify;
+			base.Attach(ProxyBase,root);
+		}
+
+		public override void Destroy(bool imme = true)
+		{
+			// Unhook first so the proxy stops calling into a destroyed controller. Requires Attach
+			// to have run, otherwise m_proxy is null.
+			m_proxy.NotifyUI = null;
+			base.Destroy(imme);
+		}
+
+		public P Proxy
+		{
+			get { return m_proxy; }
+		}
+
+		private List<IUICtrlBase> m_childs = new List<IUICtrlBase>();
+
+		public void Instantiate<C>(GameObject obj, Transform parent, UIDataBase data = null) where C : IUICtrlBase, new()
+		{
+			C ctrl = new C();
+			// The child is recorded before attach and open, so it stays listed even if either of
+			// them throws.
+			m_childs.Add(ctrl);
+			GameObject newChild = GameObject.Instantiate(obj);
+            // Passing false keeps the clone's local layout instead of preserving its world
+            // position.
+            newChild.transform.SetParent(parent, false);
+			// Children share this controller's proxy.
+			ctrl.Attach(Proxy, newChild);
+			ctrl.Open(data);
+		}
+		/// <summary>
+		/// Same as above, but with a controller the caller has already built.
+		/// </summary>
+		public void Instantiate<C>(C ctrl, GameObject obj, Transform parent, UIDataBase data = null) where C : IUICtrlBase, new()
+		{
+			m_childs.Add(ctrl);
+			GameObject newChild = GameObject.Instantiate(obj);
+			newChild.transform.SetParent(parent,false);
+			ctrl.Attach(Proxy, newChild);
+			ctrl.Open(data);
+		}
+
+		/// <summary>
+		/// Binds to the existing object without cloning it.
+		/// </summary>
+		public void AttachUI<C>(GameObject obj, UIDataBase data = null) where C : IUICtrlBase, new()
+		{
+			C ctrl = new C();
+			m_childs.Add(ctrl);
+			ctrl.Attach(Proxy, obj);
+			ctrl.Open(data);
+		}
+	}
+
+	/// <summary>
+	/// Proxy-less controller that also handles banner, reward video and interstitial callbacks.
+	/// </summary>
+	public abstract class UICtrlBaseWithAd<T> : UICtrlBase<T>, IUIAdBase where T : UIViewBase, new()
+	{
+		public abstract void BannerAdapter();
+
+		public abstract void OnRewardVideoClick();
+
+		public abstract void OnRewardVideoShown();
+
+		public abstract void OnRewardVideoFailed();
+
+		public abstract void OnRewardVideoSucceed();
+
+		public abstract void OnInterstitialDismissedCallback();
+	}
+
+	/// <summary>
+	/// Proxy-bound variant of the same advert callbacks.
+	/// </summary>
+	public abstract class UICtrlBaseWithAd<T,P>:UICtrlBase<T,P>,IUIAdBase where T :UIViewBase,new() where P:UIProxyBase,new()
+	{
+		public abstract void BannerAdapter();
+
+		public abstract void OnRewardVideoClick();
+
+		public abstract void OnRewardVideoShown();
+
+		public abstract void OnRewardVideoFailed();
+
+		public abstract void OnRewardVideoSucceed();
+
+		public abstract void OnInterstitialDismissedCallback();
+	}
+}
