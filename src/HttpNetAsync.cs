@@ -135,7 +135,7 @@ public class HttpNetAsync : NetHttpBase
             {
                 HttpWebResponse response = request.EndGetResponse(asyncResult) as HttpWebResponse;
                 OnCheckSchema(response, message);
-                bool isCheckSchema = response.StatusCode == HttpStatusCode.Forbidden || response.StatusCode == HttpStatusCode.UnprocessableEntity;
+                bool isCheckSchema = response.StatusCode == HttpStatusCode.Forbidden || response.StatusCode == (HttpStatusCode)422;
                 if (isCheckSchema)
                 {
                     DebugView.assert($"校验Schema出错：{response.StatusCode} message:{message}");
@@ -159,7 +159,7 @@ public class HttpNetAsync : NetHttpBase
                 {
                     OnCheckSchema(res, message);
                 }
-                bool isCheckSchema = statusCode == HttpStatusCode.Forbidden || statusCode == HttpStatusCode.UnprocessableEntity;
+                bool isCheckSchema = statusCode == HttpStatusCode.Forbidden || statusCode == (HttpStatusCode)422;
                 if (isCheckSchema)
                 {
                     DebugView.assert($"校验Schema出错：{statusCode}, Message : {message}, ex.Message: {ex.Message}");

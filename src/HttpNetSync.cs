@@ -26,6 +26,7 @@ public class HttpNetSync : NetHttpBase
     public override void Post(string message, HttpCallback callback)
     {
         m_request.method = "POST";
+        AppFacade.Instance.StartCoroutine(RequestPost(message, callback));
     }
     IEnumerator RequestPost(string message ,HttpCallback callback)
     {

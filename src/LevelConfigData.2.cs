@@ -1,15 +1,7 @@
 /// <summary>
 /// Setters are protected, so values are set only by Load or a subclass after construction.
 /// </summary>
-public class LevelConfigData {
-    /// <summary>
-    /// Used as the dictionary key by the table, so each record's value must be unique within one
-    /// table.
-    /// </summary>
-    public int Level {
-        get;
-        protected set;
-    }
+public partial class LevelConfigData {
     public int GameTime {
         get;
         protected set;

@@ -241,7 +241,7 @@ public class UICtrlGame : UICtrlBase<UIViewGame, UIProxyGame>
 
         if (index == 0)
         {
-            AudiosManager.Instance.PlayOneShot(UISoundPathDefinition.getredbag);
+            AudiosManager.Instance.PlayOneShot(AudioId.Game_Collect_Redpacket);
         }
 
         RedPacketFlyAnimation flyingObj = null;

@@ -530,7 +530,7 @@ public class UICtrlHome : UICtrlBase<UIViewHome, UIProxyHome>
         var skinUpBtnData = HomeManager.Instance.SkinUpBtnData;
         if (skinUpBtnData == null)
         {
-            EventDispatcher.Notify<bool>(EventNameHelper.OnSetMaskEvent, false);
+            EventDispatcher.Notify<bool>(GCEventType.OnSetMaskEvent, false);
             return;
         }
 
@@ -641,7 +641,7 @@ public class UICtrlHome : UICtrlBase<UIViewHome, UIProxyHome>
     {
         Utils.SetMask(false);
         Utils.ResetTopInfomationLayout(TopInfomationTypeEnum.Game);//进关卡暂时隐藏的用
-        EventDispatcher.Notify<float>(EventNameHelper.OnHideTopUIAnim, TOP_TEMP_HIDE_LENGTH);
+        EventDispatcher.Notify<float>(GCEventType.OnTempHideUI, TOP_TEMP_HIDE_LENGTH);
         Singleton<LevelManager>.Instance.StartLevel();
         AndroidManager.OnLeaveHome();
         Close();

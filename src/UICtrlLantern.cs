@@ -46,13 +46,13 @@ public class UICtrlLantern : UICtrlBase<UIViewLantern>
     public override void RegisterEvents()
     {
         AddUIEvent(View.SelfRect.gameObject, OnLanternClick);
-        AddEvent(EventNameHelper.OnRefreshLantern, OnRefreshLantern);
+        AddEvent(GCEventType.OnRefreshLantern, OnRefreshLantern);
     }
 
     public override void UnRegisterEvents()
     {
         RemoveUIEvent(View.SelfRect.gameObject, OnLanternClick);
-        RemoveEvent(EventNameHelper.OnRefreshLantern, OnRefreshLantern);
+        RemoveEvent(GCEventType.OnRefreshLantern, OnRefreshLantern);
     }
 
     private void OnRefreshLantern()

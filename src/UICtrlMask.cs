@@ -14,12 +14,12 @@ public class UICtrlMask : UICtrlBase<UIViewMask>
 
     public override void RegisterEvents()
     {
-        AddEvent<bool>(EventNameHelper.OnSetMaskEvent, OnShowMaskEvent);
+        AddEvent<bool>(GCEventType.OnSetMaskEvent, OnShowMaskEvent);
     }
 
     public override void UnRegisterEvents()
     {
-        RemoveEvent<bool>(EventNameHelper.OnSetMaskEvent, OnShowMaskEvent);
+        RemoveEvent<bool>(GCEventType.OnSetMaskEvent, OnShowMaskEvent);
     }
 
     private void OnShowMaskEvent(bool isShow)

@@ -66,21 +66,21 @@ public class UICtrlSavingPot : UICtrlBase<UIViewSavingPot, UIProxySavingPot>
     public override void RegisterEvents()
     {
         Proxy.RequestSavingPotPosEvent += OnGetSavingPotPos;
-        AddEvent<float>(EventKey.OnSetIngotsValueEvent, OnSetIngostValueEvent);
+        AddEvent<float>(GCEventType.OnSetIngotsValueEvent, OnSetIngostValueEvent);
         AddUIEvent(View.IconRoot.gameObject, OnIconClick);
-        AddEvent<ShowAnimType, string>(EventKey.OnRefreshShowAnimCoinEvent, OnRefreshCoinCount);
-        AddEvent(EventKey.OnPlaySavingPotCollectAnimEvent, OnPlaySavingPotCollectAnimEvent);
-        AddEvent(EventKey.OnAllAnimEndEvent, OnPlaySavingPotIdleAnim);
+        AddEvent<ShowAnimType, string>(GCEventType.OnRefreshShowAnimCoinEvent, OnRefreshCoinCount);
+        AddEvent(GCEventType.OnPlaySavingPotCollectAnimEvent, OnPlaySavingPotCollectAnimEvent);
+        AddEvent(GCEventType.OnAllAnimEndEvent, OnPlaySavingPotIdleAnim);
     }
 
     public override void UnRegisterEvents()
     {
         Proxy.RequestSavingPotPosEvent -= OnGetSavingPotPos;
-        RemoveEvent<float>(EventKey.OnSetIngotsValueEvent, OnSetIngostValueEvent);
+        RemoveEvent<float>(GCEventType.OnSetIngotsValueEvent, OnSetIngostValueEvent);
         RemoveUIEvent(View.IconRoot.gameObject, OnIconClick);
-        RemoveEvent<ShowAnimType, string>(EventKey.OnRefreshShowAnimCoinEvent, OnRefreshCoinCount);
-        RemoveEvent(EventKey.OnPlaySavingPotCollectAnimEvent, OnPlaySavingPotCollectAnimEvent);
-        RemoveEvent(EventKey.OnAllAnimEndEvent, OnPlaySavingPotIdleAnim);
+        RemoveEvent<ShowAnimType, string>(GCEventType.OnRefreshShowAnimCoinEvent, OnRefreshCoinCount);
+        RemoveEvent(GCEventType.OnPlaySavingPotCollectAnimEvent, OnPlaySavingPotCollectAnimEvent);
+        RemoveEvent(GCEventType.OnAllAnimEndEvent, OnPlaySavingPotIdleAnim);
     }
 
     private void OnPlaySavingPotIdleAnim()

@@ -218,7 +218,7 @@ public class UICtrlTiled : UICtrlBase<UIViewTiled>
         m_TimerList.Add(timer);
     }
 
-    public void PlayContentWrongAnimation(Action callback)
+    public void PlayContentWrongAnimation(Action callback = null)
     {
         // Rewinding first makes the wrong animation restart from its first frame even if another
         // clip is mid-play.

@@ -51,16 +51,16 @@ public class UICtrlTopInfomation : UICtrlBase<UIViewTopInfomation,UIProxyTopInfo
         AddUIEvent(View.LifeParentRect.gameObject, OnLifeClick);
         AddUIEvent(View.HeadParent, OnHeadClick, "onClick");
         AddUIEvent(View.CashTiXianBtn, OnCashTiXianBtnClick, "onClick");
-        AddEvent<int>(EventKey.OnRefreshCoinCountEvent, OnRefreshCoinCount);
-        AddEvent(EventKey.OnRefreshHomePage, Refresh);
-        AddEvent(EventKey.OnShowWithDrawGuideEvent, TryOpenWithdrawGuide);
-        AddEvent(EventKey.OnTryOpenWithdrawGuide, TryOpenWithdrawGuide);
-        AddEvent(EventKey.OnResetTopInfomationLayout, ResetLayout);
-        AddEvent<float>(EventKey.OnHideTopUIAnim, OnTempHideUI);
-        AddEvent<int,bool>(EventKey.OnHightObj, SetHightBtn);
-        AddEvent<bool,float>(EventKey.OnRefreshCashRedPacket, OnRefreshCashRedPacket);
-        AddEvent<int>(EventKey.OnRefreshUserLevelEvent, OnRefreshUserLevelEvent);
-        AddEvent<ShowAnimType, string>(EventKey.OnRefreshShowAnimCoinEvent, OnRefreshShowAnimCoinEvent);
+        AddEvent<int>(GCEventType.OnRefreshCoinCountEvent, OnRefreshCoinCount);
+        AddEvent(GCEventType.OnRefreshGameStatus, Refresh);
+        AddEvent(GCEventType.OnShowWithDrawGuideEvent, TryOpenWithdrawGuide);
+        AddEvent(GCEventType.OnTryOpenWithdrawGuide, TryOpenWithdrawGuide);
+        AddEvent(GCEventType.OnResetTopInfomationLayout, ResetLayout);
+        AddEvent<float>(GCEventType.OnTempHideUI, OnTempHideUI);
+        AddEvent<int,bool>(GCEventType.OnHightObj, SetHightBtn);
+        AddEvent<bool,float>(GCEventType.OnRefreshCashRedPacket, OnRefreshCashRedPacket);
+        AddEvent<int>(GCEventType.OnRefreshUserLevelEvent, OnRefreshUserLevelEvent);
+        AddEvent<ShowAnimType, string>(GCEventType.OnRefreshShowAnimCoinEvent, OnRefreshShowAnimCoinEvent);
     }
     public override void UnRegisterEvents()
     {
@@ -72,16 +72,16 @@ public class UICtrlTopInfomation : UICtrlBase<UIViewTopInfomation,UIProxyTopInfo
         RemoveUIEvent(View.LifeParentRect.gameObject, OnLifeClick);
         RemoveUIEvent(View.HeadParent, OnHeadClick, "onClick");
         RemoveUIEvent(View.CashTiXianBtn, OnCashTiXianBtnClick, "onClick");
-        RemoveEvent<int>(EventKey.OnRefreshCoinCountEvent, OnRefreshCoinCount);
-        RemoveEvent(EventKey.OnRefreshHomePage, Refresh);
-        RemoveEvent(EventKey.OnShowWithDrawGuideEvent, TryOpenWithdrawGuide);
-        RemoveEvent(EventKey.OnTryOpenWithdrawGuide, TryOpenWithdrawGuide);
-        RemoveEvent(EventKey.OnResetTopInfomationLayout, ResetLayout);
-        RemoveEvent<float>(EventKey.OnHideTopUIAnim, OnTempHideUI);
-        RemoveEvent<int, bool>(EventKey.OnHightObj, SetHightBtn);
-        RemoveEvent<bool, float>(EventKey.OnRefreshCashRedPacket, OnRefreshCashRedPacket);
-        RemoveEvent<int>(EventKey.OnRefreshUserLevelEvent, OnRefreshUserLevelEvent);
-        RemoveEvent<ShowAnimType, string>(EventKey.OnRefreshShowAnimCoinEvent, OnRefreshShowAnimCoinEvent);
+        RemoveEvent<int>(GCEventType.OnRefreshCoinCountEvent, OnRefreshCoinCount);
+        RemoveEvent(GCEventType.OnRefreshGameStatus, Refresh);
+        RemoveEvent(GCEventType.OnShowWithDrawGuideEvent, TryOpenWithdrawGuide);
+        RemoveEvent(GCEventType.OnTryOpenWithdrawGuide, TryOpenWithdrawGuide);
+        RemoveEvent(GCEventType.OnResetTopInfomationLayout, ResetLayout);
+        RemoveEvent<float>(GCEventType.OnTempHideUI, OnTempHideUI);
+        RemoveEvent<int, bool>(GCEventType.OnHightObj, SetHightBtn);
+        RemoveEvent<bool, float>(GCEventType.OnRefreshCashRedPacket, OnRefreshCashRedPacket);
+        RemoveEvent<int>(GCEventType.OnRefreshUserLevelEvent, OnRefreshUserLevelEvent);
+        RemoveEvent<ShowAnimType, string>(GCEventType.OnRefreshShowAnimCoinEvent, OnRefreshShowAnimCoinEvent);
     }
 
     private void OnRefreshShowAnimCoinEvent(ShowAnimType type, string value)
@@ -358,7 +358,7 @@ public class UICtrlTopInfomation : UICtrlBase<UIViewTopInfomation,UIProxyTopInfo
     {
         // The fly target follows the app state: the small icon on the home state and the big icon
         // otherwise, to match the icon ResetLayout shows.
-        if (Singleton<AppFacade>.Instance.CurStateType == StateConstKey.GAME_HOME)
+        if (Singleton<AppFacade>.Instance.CurStateType == ENState.HOME)
         {
             return View.RedPacketIconSmall.transform.position;
         }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -126,5 +127,161 @@ namespace ui.framework
 		public abstract void OnRewardVideoSucceed();
 
 		public abstract void OnInterstitialDismissedCallback();
+	}
+
+	/// <summary>
+	/// Controller bound to view type T on a screen root. It shows and hides the root, and keeps the
+	/// tap and dispatcher events it added so UnRegisterEvents can take back any still in place.
+	/// </summary>
+	public abstract class UICtrlBase<T> : IUICtrlBase where T : UIViewBase, new()
+	{
+		public enum UIState
+		{
+			None,
+			Opened,
+			Closed
+		}
+
+		private GameObject m_root;
+		private T m_view;
+		private List<KeyValuePair<string, Delegate>> m_events = new List<KeyValuePair<string, Delegate>>();
+
+		public T View
+		{
+			get { return m_view; }
+		}
+
+		public bool IsActive
+		{
+			get { return m_root != null && m_root.activeSelf; }
+		}
+
+		public abstract void Open(UIDataBase data);
+
+		public abstract void Refresh();
+
+		public abstract void Close();
+
+		public abstract void OnDestroy();
+
+		public abstract void OnViewNotify(int state);
+
+		public virtual void RegisterEvents()
+		{
+		}
+
+		/// <summary>
+		/// Removes every dispatcher event added through AddEvent and not yet removed.
+		/// </summary>
+		public virtual void UnRegisterEvents()
+		{
+			foreach (var pair in m_events)
+			{
+				EventDispatcher.RemoveListener(pair.Key, pair.Value);
+			}
+			m_events.Clear();
+		}
+
+		/// <summary>
+		/// UIManager calls this each fixed frame while the screen is alive.
+		/// </summary>
+		public virtual void Tick()
+		{
+		}
+
+		public virtual void OnReceived(int sessionId, SessionContent content)
+		{
+		}
+
+		public virtual bool AndroidBackPressed()
+		{
+			return false;
+		}
+
+		/// <summary>
+		/// Binds View to the root's T component and starts the ticks.
+		/// </summary>
+		public virtual void Attach(UIProxyBase ProxyBase, GameObject root)
+		{
+			m_root = root;
+			m_view = root.GetComponent<T>();
+			UIManager.Instance.AddTick(this, root);
+		}
+
+		public virtual void Destroy(bool imme = true)
+		{
+			UIManager.Instance.RemoveTick(this);
+			UnityEngine.Object.Destroy(m_root);
+		}
+
+		public void Show()
+		{
+			m_root.SetActive(true);
+		}
+
+		public void Hide()
+		{
+			m_root.SetActive(false);
+		}
+
+		public GameObject Instantiate(GameObject obj, Transform parent)
+		{
+			return UnityEngine.Object.Instantiate(obj, parent);
+		}
+
+		public void AddUIEvent(GameObject obj, UIEventListener.VoidDelegate handler, string evt = "onClick")
+		{
+			if (evt == "onClick")
+			{
+				UIEventListener.Get(obj).onClick += handler;
+			}
+		}
+
+		public void RemoveUIEvent(GameObject obj, UIEventListener.VoidDelegate handler, string evt = "onClick")
+		{
+			if (evt == "onClick")
+			{
+				UIEventListener.Get(obj).onClick -= handler;
+			}
+		}
+
+		public void AddEvent(string key, Action handler)
+		{
+			EventDispatcher.AddListener(key, handler);
+			m_events.Add(new KeyValuePair<string, Delegate>(key, handler));
+		}
+
+		public void AddEvent<A>(string key, Action<A> handler)
+		{
+			EventDispatcher.AddListener(key, handler);
+			m_events.Add(new KeyValuePair<string, Delegate>(key, handler));
+		}
+
+		public void AddEvent<A, B>(string key, Action<A, B> handler)
+		{
+			EventDispatcher.AddListener(key, handler);
+			m_events.Add(new KeyValuePair<string, Delegate>(key, handler));
+		}
+
+		public void RemoveEvent(string key, Action handler)
+		{
+			RemoveRecordedEvent(key, handler);
+		}
+
+		public void RemoveEvent<A>(string key, Action<A> handler)
+		{
+			RemoveRecordedEvent(key, handler);
+		}
+
+		public void RemoveEvent<A, B>(string key, Action<A, B> handler)
+		{
+			RemoveRecordedEvent(key, handler);
+		}
+
+		private void RemoveRecordedEvent(string key, Delegate handler)
+		{
+			EventDispatcher.RemoveListener(key, handler);
+			m_events.RemoveAll(pair => pair.Key == key && pair.Value.Equals(handler));
+		}
 	}
 }

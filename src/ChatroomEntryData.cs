@@ -1,0 +1,6 @@
+/// <summary>
+/// The host's chat room entry message; the game reads none of its fields.
+/// </summary>
+public struct ChatroomEntryData
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Marks anything the screen list can hold; GUIManagerCommon keeps open screens by this type.
+/// </summary>
+public interface IUICommonCtrlBase
+{
+}

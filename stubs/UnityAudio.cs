@@ -1,0 +1,109 @@
+// Stand-in for Unity's audio API: AudioClip (a blank placeholder, one second long, always loaded),
+// AudioSource (records and prints what it is told to play: "sound <- <clip name>"), and from
+// UnityEngine.Audio the AudioMixer (keeps the floats set on it) and AudioMixerGroup.
+using System.Collections.Generic;
+using UnityEngine.Audio;
+
+namespace UnityEngine
+{
+    public enum AudioDataLoadState
+    {
+        Unloaded = 0,
+        Loading = 1,
+        Loaded = 2,
+        Failed = 3,
+    }
+
+    /// <summary>A blank placeholder clip named after its path.</summary>
+    public class AudioClip : Object
+    {
+        internal AudioClip(string name) { this.name = name; }
+
+        /// <summary>Every placeholder clip lasts one second.</summary>
+        public float length => 1f;
+
+        public AudioDataLoadState loadState => AudioDataLoadState.Loaded;
+
+        public bool LoadAudioData() => true;
+    }
+
+    public sealed class AudioSource : Behaviour
+    {
+        /// <summary>The clip names this source was told to play (Play and PlayOneShot), in order.</summary>
+        [NotCopied] public readonly List<string> Played = new List<string>();
+
+        [NotCopied] private float m_playingUntil = -1f;
+        [NotCopied] private bool m_paused;
+
+        public AudioClip clip { get; set; }
+
+        public float volume { get; set; } = 1f;
+
+        public bool loop { get; set; }
+
+        public bool mute { get; set; }
+
+        /// <summary>Every source starts routed to a group of its own mixer, so reading it never gives null.</summary>
+        public AudioMixerGroup outputAudioMixerGroup { get; set; } = new AudioMixerGroup(new AudioMixer());
+
+        /// <summary>True from Play until Stop, or until the clip's length has passed when not looping.</summary>
+        public bool isPlaying
+        {
+            get
+            {
+                if (m_paused || m_playingUntil < 0f) return false;
+                return loop || Time.time < m_playingUntil;
+            }
+        }
+
+        public void Play()
+        {
+            m_paused = false;
+            m_playingUntil = Time.time + (clip != null ? clip.length : 0f);
+            Record(clip);
+        }
+
+        public void PlayOneShot(AudioClip clip) => Record(clip);
+
+        public void PlayOneShot(AudioClip clip, float volumeScale) => Record(clip);
+
+        public void Stop()
+        {
+            m_paused = false;
+            m_playingUntil = -1f;
+        }
+
+        public void Pause() { m_paused = true; }
+
+        /// <summary>Notes and prints a clip played; with no clip nothing plays.</summary>
+        private void Record(AudioClip played)
+        {
+            if (played == null) return;
+            Played.Add(played.name);
+            StdOut.Line("sound <- " + played.name);
+        }
+    }
+}
+
+namespace UnityEngine.Audio
+{
+    public class AudioMixer : Object
+    {
+        private readonly Dictionary<string, float> m_floats = new Dictionary<string, float>();
+
+        public bool SetFloat(string name, float value)
+        {
+            m_floats[name] = value;
+            return true;
+        }
+
+        public bool GetFloat(string name, out float value) => m_floats.TryGetValue(name, out value);
+    }
+
+    public class AudioMixerGroup : Object
+    {
+        internal AudioMixerGroup(AudioMixer mixer) { audioMixer = mixer; }
+
+        public AudioMixer audioMixer { get; }
+    }
+}

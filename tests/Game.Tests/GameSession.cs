@@ -1,0 +1,83 @@
+using System;
+using System.IO;
+using System.Text;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The game started as the host starts it, in an application domain of its own, so each test
+    /// gets fresh singletons. Run feeds it the start's commands; Invoke runs a static method of a
+    /// test class inside that domain. Output is what the game printed since the last call.
+    /// </summary>
+    public class GameSession : MarshalByRefObject, IDisposable
+    {
+        private AppDomain m_domain;
+        private GameSession m_remote;
+        private StringWriter m_out;
+        private Host.Program m_program;
+
+        public static GameSession Start(bool gm = false)
+        {
+            AppDomain domain = AppDomain.CreateDomain("game" + Guid.NewGuid(), null, AppDomain.CurrentDomain.SetupInformation);
+            var remote = (GameSession)domain.CreateInstanceAndUnwrap(typeof(GameSession).Assembly.FullName, typeof(GameSession).FullName);
+            remote.Boot(gm);
+            return new GameSession { m_domain = domain, m_remote = remote };
+        }
+
+        public void Boot(bool gm)
+        {
+            m_out = new StringWriter();
+            Console.SetOut(m_out);
+            m_program = new Host.Program(gm);
+            m_program.Step();
+        }
+
+        /// <summary>
+        /// The start's commands, one a line, each after a frame as the start takes them.
+        /// </summary>
+        public string Run(string commands)
+        {
+            if (m_remote != null)
+            {
+                return m_remote.Run(commands);
+            }
+            foreach (string line in commands.Split('\n'))
+            {
+                m_program.Step();
+                m_program.Execute(line);
+            }
+            return Output();
+        }
+
+        public string Invoke(Type type, string method)
+        {
+            if (m_remote != null)
+            {
+                return m_remote.Invoke(type, method);
+            }
+            type.GetMethod(method).Invoke(null, null);
+            return Output();
+        }
+
+        private string Output()
+        {
+            string text = m_out.ToString();
+            m_out.GetStringBuilder().Clear();
+            return text;
+        }
+
+        public override object InitializeLifetimeService()
+        {
+            return null;
+        }
+
+        public void Dispose()
+        {
+            if (m_domain != null)
+            {
+                AppDomain.Unload(m_domain);
+                m_domain = null;
+            }
+        }
+    }
+}
