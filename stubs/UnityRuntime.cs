@@ -63,7 +63,7 @@ namespace UnityEngine
                         StdOut.Line("Warning: " + text);
                         break;
                     case LogType.Exception:
-                        StdOut.Line("Exception: " + text);
+                        StdOut.Line("Exception: " + text + (stackTrace.Length > 0 ? "\n" + stackTrace : ""));
                         break;
                     default:
                         StdOut.Line("Error: " + text);
