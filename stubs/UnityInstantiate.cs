@@ -69,6 +69,9 @@ namespace UnityEngine
                 Type ft = f.FieldType;
                 bool isGameObject = ft == typeof(GameObject);
                 bool isTransform = typeof(Transform).IsAssignableFrom(ft);
+                // Arrays and lists are serialized empty, as Unity does.
+                if (ft.IsArray && f.GetValue(c) == null) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+                if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && f.GetValue(c) == null) f.SetValue(c, Activator.CreateInstance(ft));
                 if (!isGameObject && !typeof(Component).IsAssignableFrom(ft)) continue;
                 if (!Object.IsNull(f.GetValue(c) as Object)) continue;
                 if (!isGameObject && !isTransform)
