@@ -177,6 +177,7 @@ public class UICtrlTopInfomation : UICtrlBase<UIViewTopInfomation,UIProxyTopInfo
         // and reports the guide tap to the host.
         if (m_OpeningGuide)
         {
+            m_OpeningGuide = false;
             UIManager.Instance.CloseUI<UICtrlGuide>();
             AndroidManager.OnClickWithdrawGuide();
         }
