@@ -130,9 +130,9 @@ public class UICtrlTiled : UICtrlBase<UIViewTiled>
 
     private void OnClickTiled(GameObject obj)
     {
-        // Taps on tiles in the Default or Completed state are ignored; only other states are
+        // Taps on fixed characters (Normal) and completed tiles are ignored; only other states are
         // reported to LevelManager.
-        if(m_State == TiledState.Completed || m_State == TiledState.Default)
+        if(m_State == TiledState.Completed || m_State == TiledState.Normal)
         {
             return;
         }

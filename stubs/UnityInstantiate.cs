@@ -69,6 +69,9 @@ namespace UnityEngine
                 Type ft = f.FieldType;
                 bool isGameObject = ft == typeof(GameObject);
                 bool isTransform = typeof(Transform).IsAssignableFrom(ft);
+                // Serialized arrays and lists are never null in Unity: unset, they are empty.
+                if (f.GetValue(c) == null && (ft.IsArray || (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))))
+                    f.SetValue(c, ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : Activator.CreateInstance(ft));
                 if (!isGameObject && !typeof(Component).IsAssignableFrom(ft)) continue;
                 if (!Object.IsNull(f.GetValue(c) as Object)) continue;
                 if (!isGameObject && !isTransform)
