@@ -16,7 +16,7 @@ public class RijndaelMgr
             aes.Mode = mode;
             aes.Padding = padding;
             aes.KeySize = 128;
-            desEncrypt = aes.CreateEncryptor(bytKey, null);
+            desEncrypt = aes.CreateEncryptor(bytKey, new byte[16]);
         }
 
         byte[] encrypted_byte = desEncrypt.TransformFinalBlock(bytMsg, 0, bytMsg.Length);
@@ -29,6 +29,7 @@ public class RijndaelMgr
     {
         RijndaelManaged aes = new RijndaelManaged();
         aes.Key = Encoding.UTF8.GetBytes(keys);
+        aes.IV = new byte[16];
         aes.Mode = mode;
         aes.Padding = padding;
         var decrypt = aes.CreateDecryptor();
@@ -47,6 +48,7 @@ public class RijndaelMgr
     {
         RijndaelManaged aes = new RijndaelManaged();
         aes.Key = Encoding.UTF8.GetBytes(keys);
+        aes.IV = new byte[16];
         aes.Mode = mode;
         aes.Padding = padding;
         var decrypt = aes.CreateDecryptor();
