@@ -1,0 +1,104 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class NetTests
+    {
+        private const string Key = "0123456789abcdef";
+        private const string Events = "{\"events\":[{\"action\":\"login\"}]}";
+
+        private static string FreeUrl()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return "http://127.0.0.1:" + port + "/";
+        }
+
+        /// <summary>
+        /// The event server on 127.0.0.1: takes one request, prints it and answers with an encrypted JSON body.
+        /// </summary>
+        private static string Collector()
+        {
+            string url = FreeUrl();
+            var listener = new HttpListener();
+            listener.Prefixes.Add(url);
+            listener.Start();
+            new Thread(() =>
+            {
+                HttpListenerContext context = listener.GetContext();
+                string body = new StreamReader(context.Request.InputStream).ReadToEnd();
+                Console.WriteLine("collector <- " + context.Request.HttpMethod + " " + context.Request.ContentType + " " + body);
+                byte[] answer = Encoding.ASCII.GetBytes(RijndaelMgr.Encrypt128("{\"code\":0}", Key));
+                context.Response.OutputStream.Write(answer, 0, answer.Length);
+                context.Response.Close();
+            }) { IsBackground = true }.Start();
+            return url;
+        }
+
+        [Fact]
+        public void EventUploadPostsEncryptedEventsCallsBackAndQuits()
+        {
+            // In a game's own domain, so the proxy set below stays there.
+            using (var game = GameSession.Start())
+            {
+                string output = game.Invoke(typeof(NetTests), nameof(UploadEvents));
+                Assert.Contains("collector <- POST application/json " + RijndaelMgr.Encrypt128(Events, Key), output);
+                // The schema report, sent before the callback, cannot be reached here, so the callback is told false.
+                Assert.Contains("answered False", output);
+                Assert.Contains("unreachable False", output);
+                Assert.Contains("posting thread ended True", output);
+            }
+        }
+
+        public static void UploadEvents()
+        {
+            // The schema report's fixed URL goes to a closed port on 127.0.0.1 instead of leaving the machine.
+            WebRequest.DefaultWebProxy = new WebProxy(FreeUrl(), true);
+            var called = new CountdownEvent(2);
+            var net = new HttpNetAsync(Collector(), Key, ok => { Console.WriteLine("answered " + ok); called.Signal(); });
+            net.SetContentType("application/json");
+            net.SendMessage(Events);
+            var lost = new HttpNetAsync(FreeUrl(), Key, ok => { Console.WriteLine("unreachable " + ok); called.Signal(); });
+            lost.SendMessage(Events);
+            called.Wait(60000);
+            var post = (Thread)typeof(HttpNetAsync).GetField("m_post", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(net);
+            net.OnQuit();
+            lost.OnQuit();
+            Console.WriteLine("posting thread ended " + post.Join(10000));
+        }
+
+        [Fact]
+        public void SyncPostCallsBackTrueOn200AndFalseWhenUnreachable()
+        {
+            using (var game = GameSession.Start())
+            {
+                string output = game.Invoke(typeof(NetTests), nameof(PostSync));
+                for (int i = 0; i < 300 && !(output.Contains("sync True") && output.Contains("unreachable False")); i++)
+                {
+                    Thread.Sleep(20);
+                    output += game.Run("wait 0.1");
+                }
+                Assert.Contains("collector <- POST application/json " + RijndaelMgr.Encrypt128(Events, Key), output);
+                Assert.Contains("sync True", output);
+                Assert.Contains("unreachable False", output);
+            }
+        }
+
+        public static void PostSync()
+        {
+            var sync = new HttpNetSync(Collector(), Key);
+            sync.SetContentType("application/json");
+            sync.Post(Events, ok => Console.WriteLine("sync " + ok));
+            new HttpNetSync(FreeUrl(), Key).Post(Events, ok => Console.WriteLine("unreachable " + ok));
+        }
+    }
+}
