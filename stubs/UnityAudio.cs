@@ -35,7 +35,18 @@ namespace UnityEngine
         [NotCopied] private float m_playingUntil = -1f;
         [NotCopied] private bool m_paused;
 
-        public AudioClip clip { get; set; }
+        private AudioClip m_clip;
+
+        /// <summary>Assigning another clip stops the one playing, as Unity does; it does not play the new one.</summary>
+        public AudioClip clip
+        {
+            get => m_clip;
+            set
+            {
+                if (value != m_clip) Stop();
+                m_clip = value;
+            }
+        }
 
         public float volume { get; set; } = 1f;
 
