@@ -69,6 +69,12 @@ namespace UnityEngine
                 Type ft = f.FieldType;
                 bool isGameObject = ft == typeof(GameObject);
                 bool isTransform = typeof(Transform).IsAssignableFrom(ft);
+                if ((ft.IsArray || ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) && f.GetValue(c) == null)
+                {
+                    // Unity deserializes an array or list field as empty, never null.
+                    f.SetValue(c, ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : Activator.CreateInstance(ft));
+                    continue;
+                }
                 if (!isGameObject && !typeof(Component).IsAssignableFrom(ft)) continue;
                 if (!Object.IsNull(f.GetValue(c) as Object)) continue;
                 if (!isGameObject && !isTransform)

@@ -156,9 +156,22 @@ namespace UnityEngine.UI
         }
     }
 
+    /// <summary>
+    /// A drag moves content with the pointer along the enabled axes. After each frame (LateUpdate)
+    /// onValueChanged is raised if content moved, whoever moved it, with the content's anchored
+    /// position (nothing reads the value). No inertia, elasticity or wheel scrolling: velocity is
+    /// what the game sets.
+    /// </summary>
     public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler, IScrollHandler
     {
         public class ScrollRectEvent : UnityEvent<Vector2> { }
+
+        private bool m_dragging;
+        private Vector2 m_pointerStart;
+        private Vector2 m_contentStart;
+        private Vector2 m_prevPosition;
+
+        public RectTransform content { get; set; }
 
         public bool horizontal { get; set; } = true;
 
@@ -168,13 +181,31 @@ namespace UnityEngine.UI
 
         public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();
 
-        public virtual void OnBeginDrag(PointerEventData eventData) { }
+        public virtual void OnBeginDrag(PointerEventData eventData)
+        {
+            if (content == null || !IsActive()) return;
+            m_dragging = true;
+            m_pointerStart = eventData.position;
+            m_contentStart = content.anchoredPosition;
+        }
 
-        public virtual void OnDrag(PointerEventData eventData) { }
+        public virtual void OnDrag(PointerEventData eventData)
+        {
+            if (!m_dragging) return;
+            Vector2 move = eventData.position - m_pointerStart;
+            content.anchoredPosition = m_contentStart + new Vector2(horizontal ? move.x : 0f, vertical ? move.y : 0f);
+        }
 
-        public virtual void OnEndDrag(PointerEventData eventData) { }
+        public virtual void OnEndDrag(PointerEventData eventData) { m_dragging = false; }
 
         public virtual void OnScroll(PointerEventData data) { }
+
+        private void LateUpdate()
+        {
+            if (content == null || content.anchoredPosition == m_prevPosition) return;
+            m_prevPosition = content.anchoredPosition;
+            onValueChanged.Invoke(m_prevPosition);
+        }
     }
 
     public class LayoutElement : UIBehaviour
