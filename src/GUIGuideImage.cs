@@ -50,8 +50,8 @@ public class GUIGuideImage : Image, ICanvasRaycastFilter
                 // rect.x and rect.y are the rect's corner offsets, so the half-size depends on the
                 // pivot. With the default centre pivot, each half-extent is 0.6 times half the
                 // width or height.
-                m_Distance_X = rect.x * 0.6f;
-                m_Distance_Y  = rect.y * 0.6f;
+                m_Distance_X = -rect.x * 0.6f;
+                m_Distance_Y  = -rect.y * 0.6f;
             }
 
             return !(sp.x >= (ClickScreen.x - m_Distance_X) && sp.x <= (ClickScreen.x + m_Distance_X) && sp.y >= (ClickScreen.y - m_Distance_Y) && sp.y <= (ClickScreen.y + m_Distance_Y));

@@ -116,7 +116,7 @@ public class GUIProgress : MonoBehaviour
         // Maps progress into the range that fits the head. Example: Min 0.1, Max 0.9, x 0.5 gives
         // 0.5.
         m_trueFillAmount = MinWidth + (MaxWidth - MinWidth) * x;
-        m_refreshCallBack?.Invoke(m_curX);
+        m_refreshCallBack?.Invoke(x);
         m_slider.fillAmount = m_trueFillAmount;
         // Exactly zero hides the head and empties the bar rather than showing the minimum.
         if (Utility.IsZero(x))
