@@ -11,14 +11,13 @@ namespace Game.Tests
     /// </summary>
     public class TopBarTests
     {
-        private const string Status = @"{""user_name"":""Ann"",""head_img_url"":""HEAD"",""current_coin_value"":1200,""cash_ratio"":10000,""ingot_ratio"":10000,""highest_level"":3,""current_idiom_content"":""{\""一心一意\"":[1,2,3,4],\""意气风发\"":[4,13,22,31]}"",""current_idiom_answer"":""心:2,气:13"",""current_power"":5,""max_power"":10,""power_up_last_time"":3,""power_up_interval"":300,""user_unlock_level"":2,""cash_cow_unlock_level"":1,""house_unlock_level"":1,""car_unlock_level"":1,""luck_bag_switch"":true,""luck_bag_interval_level"":2,""future_first_reward_level"":5,""future_first_reward_type"":1,""future_first_reward_skin_level"":3}";
         private const string Top = "UICtrlTopInfomation(Clone)/";
-        private const string EnterLevel = "tap StartGameBtn\nsend OnLoadNextLevelEvent {\"red_packet_prop_count\":0,\"cross_word_bubble_type\":0}";
+        private const string EnterLevel = "tap StartGameBtn\n" + GameSession.LoadLevel;
 
         private static GameSession Start(out string output, string head = "")
         {
             var game = GameSession.Start();
-            output = game.Run("wait 1\nsend OnGetGameStatusSuccessEvent " + Status.Replace("HEAD", head));
+            output = game.Run("wait 1\n" + GameSession.Status.Replace("\"head_img_url\":\"\"", "\"head_img_url\":\"" + head + "\""));
             return game;
         }
 
@@ -218,7 +217,7 @@ namespace Game.Tests
                     Assert.Contains(Top + "HeadImg sprite=file://" + path, output);
 
                     // An https head that cannot be reached (a closed loopback port) changes nothing.
-                    output = game.Run("send OnGetGameStatusSuccessEvent " + Status.Replace("HEAD", "https://127.0.0.1:1/none.png"));
+                    output = game.Run(GameSession.Status.Replace("\"head_img_url\":\"\"", "\"head_img_url\":\"https://127.0.0.1:1/none.png\""));
                     for (int i = 0; i < 25; i++)
                     {
                         Thread.Sleep(20);
