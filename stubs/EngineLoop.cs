@@ -1,6 +1,6 @@
 // Stand-in for Unity's player loop, Time, coroutines (Coroutine, YieldInstruction, WaitForSeconds,
 // AsyncOperation) and the event system's delivery of a tap. EngineLoop is the host-facing part:
-// the host (or a test) calls Step once per frame, Tap for a person's tap, Reset between tests.
+// the host (or a test) calls Step once per frame, Tap for a person's tap.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -59,9 +59,9 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// The event system delivering a tap on an object: pointer down, up and click each go to the
-        /// nearest object from it up through its parents that handles them (a Button's onClick runs
-        /// through its click handler). Nothing happens unless the object is active in the hierarchy.
+        /// The event system delivering a tap on an object: the click goes to the nearest object from
+        /// it up through its parents that handles it (a Button's onClick runs through its click
+        /// handler). Nothing happens unless the object is active in the hierarchy.
         /// </summary>
         public static void Tap(GameObject go)
         {
@@ -72,32 +72,8 @@ namespace UnityEngine
             {
                 position = pos,
                 pressPosition = pos,
-                rawPointerPress = go,
-                pointerCurrentRaycast = new RaycastResult { gameObject = go },
             };
-            GameObject down = ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler);
-            data.pointerPress = down ?? ExecuteEvents.GetEventHandler<IPointerClickHandler>(go);
-            ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerUpHandler);
             ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerClickHandler);
-        }
-
-        /// <summary>Destroys every scene object and clears time, coroutines, tweens, input, loaded assets and PlayerPrefs' memory.</summary>
-        public static void Reset()
-        {
-            Coroutines.Clear();
-            global::LeanTween.ClearAll();
-            Scene.Clear();
-            AsyncOperation.ClearPending();
-            Resources.ClearCache();
-            Input.Clear();
-            PlayerPrefs.ClearMemory();
-            EventSystem.current = null;
-            Time.s_time = 0f;
-            Time.s_fixedTime = 0f;
-            Time.s_deltaTime = 0f;
-            Time.s_frameCount = 0;
-            Time.fixedDeltaTime = 0.02f;
-            s_fixedAccumulator = 0;
         }
 
         private static void RunStarts()
@@ -131,7 +107,7 @@ namespace UnityEngine
         /// <summary>The frame's duration; during FixedUpdate, the fixed step (as Unity reports it).</summary>
         public static float deltaTime => s_inFixedStep ? fixedDeltaTime : s_deltaTime;
 
-        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float fixedDeltaTime { get; } = 0.02f;
 
         /// <summary>Game time in seconds since the start (the fixed clock during FixedUpdate).</summary>
         public static float time => s_inFixedStep ? s_fixedTime : s_time;
@@ -190,8 +166,6 @@ namespace UnityEngine
                 }
             }
         }
-
-        internal static void ClearPending() { s_pending.Clear(); }
     }
 
     /// <summary>Runs coroutines the way Unity steps them, once a frame after Update.</summary>
@@ -211,12 +185,6 @@ namespace UnityEngine
         {
             foreach (Coroutine co in s_running)
                 if (ReferenceEquals(co.m_owner, owner)) co.m_done = true;
-        }
-
-        internal static void Clear()
-        {
-            foreach (Coroutine co in s_running) co.m_done = true;
-            s_running.Clear();
         }
 
         internal static void StepAll()

@@ -53,8 +53,6 @@ public class LeanTween
             if (tween.Step(deltaTime)) s_tweens.Remove(tween);
         }
     }
-
-    internal static void ClearAll() { s_tweens.Clear(); }
 }
 
 /// <summary>One tween: what it moves, for how long, its easing and its completion callback.</summary>

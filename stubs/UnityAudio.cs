@@ -8,10 +8,7 @@ namespace UnityEngine
 {
     public enum AudioDataLoadState
     {
-        Unloaded = 0,
-        Loading = 1,
         Loaded = 2,
-        Failed = 3,
     }
 
     /// <summary>A blank placeholder clip named after its path.</summary>
@@ -33,7 +30,6 @@ namespace UnityEngine
         [NotCopied] public readonly List<string> Played = new List<string>();
 
         [NotCopied] private float m_playingUntil = -1f;
-        [NotCopied] private bool m_paused;
 
         private AudioClip m_clip;
 
@@ -52,39 +48,31 @@ namespace UnityEngine
 
         public bool loop { get; set; }
 
-        public bool mute { get; set; }
-
         /// <summary>Every source starts routed to a group of its own mixer, so reading it never gives null.</summary>
-        public AudioMixerGroup outputAudioMixerGroup { get; set; } = new AudioMixerGroup(new AudioMixer());
+        public AudioMixerGroup outputAudioMixerGroup { get; } = new AudioMixerGroup(new AudioMixer());
 
         /// <summary>True from Play until Stop, or until the clip's length has passed when not looping.</summary>
         public bool isPlaying
         {
             get
             {
-                if (m_paused || m_playingUntil < 0f) return false;
+                if (m_playingUntil < 0f) return false;
                 return loop || Time.time < m_playingUntil;
             }
         }
 
         public void Play()
         {
-            m_paused = false;
             m_playingUntil = Time.time + (clip != null ? clip.length : 0f);
             Record(clip);
         }
-
-        public void PlayOneShot(AudioClip clip) => Record(clip);
 
         public void PlayOneShot(AudioClip clip, float volumeScale) => Record(clip);
 
         public void Stop()
         {
-            m_paused = false;
             m_playingUntil = -1f;
         }
-
-        public void Pause() { m_paused = true; }
 
         /// <summary>Notes and prints a clip played; with no clip nothing plays.</summary>
         private void Record(AudioClip played)

@@ -69,7 +69,6 @@ namespace UnityEngine
         Gradient = 1,
         TwoColors = 2,
         TwoGradients = 3,
-        RandomColor = 4,
     }
 
     [Serializable]
@@ -79,7 +78,7 @@ namespace UnityEngine
 
     public sealed class ParticleSystem : Component
     {
-        [NotCopied] private MinMaxGradient m_startColor = new MinMaxGradient(Color.white);
+        [NotCopied] private MinMaxGradient m_startColor;
 
         /// <summary>A view onto this system's settings: writes go straight to the particle system.</summary>
         public MainModule main => new MainModule(this);
@@ -106,34 +105,6 @@ namespace UnityEngine
             public Gradient gradient { get; set; }
             public Gradient gradientMin { get; set; }
             public Gradient gradientMax { get; set; }
-
-            public MinMaxGradient(Color color) : this()
-            {
-                mode = ParticleSystemGradientMode.Color;
-                this.color = color;
-                colorMax = color;
-            }
-
-            public MinMaxGradient(Color min, Color max) : this()
-            {
-                mode = ParticleSystemGradientMode.TwoColors;
-                colorMin = min;
-                colorMax = max;
-            }
-
-            public MinMaxGradient(Gradient gradient) : this()
-            {
-                mode = ParticleSystemGradientMode.Gradient;
-                this.gradient = gradient;
-                gradientMax = gradient;
-            }
-
-            public MinMaxGradient(Gradient min, Gradient max) : this()
-            {
-                mode = ParticleSystemGradientMode.TwoGradients;
-                gradientMin = min;
-                gradientMax = max;
-            }
         }
     }
 

@@ -86,8 +86,6 @@ namespace UnityEngine
 
         public string tag { get; set; } = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name) : this(name, false) { }
 
         internal GameObject(string name, bool isAsset)
@@ -147,19 +145,6 @@ namespace UnityEngine
             foreach (Component c in m_components)
                 if (!c.m_destroyed && c is T t) list.Add(t);
             return list.ToArray();
-        }
-
-        public T GetComponentInChildren<T>()
-        {
-            if (!activeInHierarchy && !m_isAsset) return default;
-            T found = GetComponent<T>();
-            if (found != null && !(found is Object o && IsNull(o))) return found;
-            foreach (Transform child in m_transform.m_children)
-            {
-                T c = child.m_gameObject.GetComponentInChildren<T>();
-                if (c != null) return c;
-            }
-            return default;
         }
 
         public T GetComponentInParent<T>()
@@ -241,8 +226,6 @@ namespace UnityEngine
         public T GetComponent<T>() => m_gameObject.GetComponent<T>();
 
         public T[] GetComponents<T>() => m_gameObject.GetComponents<T>();
-
-        public T GetComponentInChildren<T>() => m_gameObject.GetComponentInChildren<T>();
 
         public T GetComponentInParent<T>() => m_gameObject.GetComponentInParent<T>();
     }
@@ -469,8 +452,6 @@ namespace UnityEngine
         {
             if (routine != null && ReferenceEquals(routine.m_owner, this)) routine.Stop();
         }
-
-        public void StopAllCoroutines() => Coroutines.StopAll(this);
     }
 
     /// <summary>The one scene: its root objects and the objects waiting for end-of-frame destruction.</summary>
@@ -569,14 +550,6 @@ namespace UnityEngine
             }
             c.m_destroyed = true;
             c.m_gameObject.m_components.Remove(c);
-        }
-
-        /// <summary>Destroys every scene object at once (EngineLoop.Reset).</summary>
-        internal static void Clear()
-        {
-            foreach (GameObject root in Roots.ToArray()) DestroyGameObject(root, false);
-            Roots.Clear();
-            PendingDestroy.Clear();
         }
     }
 

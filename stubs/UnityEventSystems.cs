@@ -21,16 +21,6 @@ namespace UnityEngine.EventSystems
         void OnPointerClick(PointerEventData eventData);
     }
 
-    public interface IPointerDownHandler : IEventSystemHandler
-    {
-        void OnPointerDown(PointerEventData eventData);
-    }
-
-    public interface IPointerUpHandler : IEventSystemHandler
-    {
-        void OnPointerUp(PointerEventData eventData);
-    }
-
     public interface IBeginDragHandler : IEventSystemHandler
     {
         void OnBeginDrag(PointerEventData eventData);
@@ -63,14 +53,6 @@ namespace UnityEngine.EventSystems
         public Vector2 position { get; set; }
         public Vector2 pressPosition { get; set; }
         public Vector2 delta { get; set; }
-
-        /// <summary>The object that received the press (the pointer-down handler, else the click handler).</summary>
-        public GameObject pointerPress { get; set; }
-
-        /// <summary>The object pressed, whether or not it handles the press.</summary>
-        public GameObject rawPointerPress { get; set; }
-
-        public RaycastResult pointerCurrentRaycast { get; set; }
     }
 
     public struct RaycastResult
@@ -90,7 +72,6 @@ namespace UnityEngine.EventSystems
                 if (s_current == null) s_current = new GameObject("EventSystem").AddComponent<EventSystem>();
                 return s_current;
             }
-            set => s_current = value;
         }
 
         /// <summary>Hits the object tapped just before this frame (through EngineLoop.Tap), if any.</summary>
@@ -113,12 +94,6 @@ namespace UnityEngine.EventSystems
 
         public static readonly EventFunction<IPointerClickHandler> pointerClickHandler =
             (h, d) => h.OnPointerClick(ValidateEventData<PointerEventData>(d));
-
-        public static readonly EventFunction<IPointerDownHandler> pointerDownHandler =
-            (h, d) => h.OnPointerDown(ValidateEventData<PointerEventData>(d));
-
-        public static readonly EventFunction<IPointerUpHandler> pointerUpHandler =
-            (h, d) => h.OnPointerUp(ValidateEventData<PointerEventData>(d));
 
         public static readonly EventFunction<IBeginDragHandler> beginDragHandler =
             (h, d) => h.OnBeginDrag(ValidateEventData<PointerEventData>(d));
@@ -187,12 +162,8 @@ namespace UnityEngine.EventSystems
     }
 
     /// <summary>Receives pointer events; a subclass overrides the ones it wants.</summary>
-    public class EventTrigger : MonoBehaviour, IPointerClickHandler, IPointerDownHandler, IPointerUpHandler
+    public class EventTrigger : MonoBehaviour, IPointerClickHandler
     {
         public virtual void OnPointerClick(PointerEventData eventData) { }
-
-        public virtual void OnPointerDown(PointerEventData eventData) { }
-
-        public virtual void OnPointerUp(PointerEventData eventData) { }
     }
 }

@@ -32,10 +32,8 @@ namespace UnityEngine
 
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                {
-                    if (t != null && go.GetComponent(t) == null) AddComponent(go, t, depth, chain);
-                }
+                Type t = req.m_Type0;
+                if (t != null && go.GetComponent(t) == null) AddComponent(go, t, depth, chain);
             }
 
             var c = (Component)Activator.CreateInstance(type, true);

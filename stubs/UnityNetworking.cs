@@ -13,13 +13,11 @@ namespace UnityEngine.Networking
     {
     }
 
-    public class UploadHandler : IDisposable
+    public class UploadHandler
     {
         internal byte[] m_data;
 
         public byte[] data => m_data;
-
-        public void Dispose() { }
     }
 
     public sealed class UploadHandlerRaw : UploadHandler
@@ -27,17 +25,13 @@ namespace UnityEngine.Networking
         public UploadHandlerRaw(byte[] data) { m_data = data; }
     }
 
-    public class DownloadHandler : IDisposable
+    public class DownloadHandler
     {
         internal byte[] m_data = new byte[0];
 
         public byte[] data => m_data;
 
-        public string text => System.Text.Encoding.UTF8.GetString(m_data);
-
         internal virtual void Received(string url, byte[] bytes) { m_data = bytes ?? new byte[0]; }
-
-        public void Dispose() { }
     }
 
     public sealed class DownloadHandlerBuffer : DownloadHandler
@@ -86,9 +80,6 @@ namespace UnityEngine.Networking
         /// <summary>The HTTP status, or 0 when no answer came.</summary>
         public long responseCode { get; private set; }
 
-        /// <summary>Why the request failed, or null.</summary>
-        public string error { get; private set; }
-
         /// <summary>No answer came (connection refused, name not resolved, timeout...).</summary>
         public bool isNetworkError { get; private set; }
 
@@ -129,15 +120,13 @@ namespace UnityEngine.Networking
             catch (WebException e) when (e.Response is HttpWebResponse http)
             {
                 responseCode = (long)http.StatusCode;
-                error = "HTTP/1.1 " + responseCode + " " + http.StatusDescription;
                 try { downloadHandler?.Received(url, ReadAll(http)); } catch (Exception) { }
                 http.Dispose();
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 responseCode = 0;
                 isNetworkError = true;
-                error = e.Message;
             }
             finally
             {

@@ -58,8 +58,6 @@ namespace UnityEngine
         /// <summary>Placeholder assets hold no data to free, so this does nothing.</summary>
         public static void UnloadAsset(Object assetToUnload) { }
 
-        internal static void ClearCache() { s_cache.Clear(); }
-
         private static TextAsset LoadTextAsset(string path)
         {
             string file = Path.Combine(Root, path + ".bytes");
@@ -147,8 +145,6 @@ namespace UnityEngine
         internal TextAsset(byte[] bytes) { m_bytes = bytes ?? new byte[0]; }
 
         public byte[] bytes => m_bytes;
-
-        public string text => Encoding.UTF8.GetString(m_bytes);
     }
 
     /// <summary>A blank placeholder texture.</summary>
@@ -177,14 +173,12 @@ namespace UnityEngine
             rect = new Rect(0, 0, 100, 100);
         }
 
-        public Texture2D texture { get; private set; }
-
         public Rect rect { get; private set; }
 
         /// <summary>A sprite over the texture, named after it.</summary>
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
         {
-            return new Sprite(texture != null ? texture.name : "") { texture = texture, rect = rect };
+            return new Sprite(texture != null ? texture.name : "") { rect = rect };
         }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f);
@@ -247,8 +241,6 @@ namespace UnityEngine
         }
 
         private static string Escape(string s) => s.Replace("\\", "\\\\").Replace("\t", "\\t").Replace("\n", "\\n");
-
-        internal static void ClearMemory() { lock (s_lock) s_values.Clear(); }
     }
 }
 

@@ -12,7 +12,6 @@ namespace UnityEngine
     public enum LogType
     {
         Error = 0,
-        Assert = 1,
         Warning = 2,
         Log = 3,
         Exception = 4,
@@ -132,7 +131,6 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0,
         Escape = 27,
     }
 
@@ -180,15 +178,6 @@ namespace UnityEngine
         {
             if (fixedStepRan) s_downKeys.Clear();
             s_currentTap = null;
-        }
-
-        internal static void Clear()
-        {
-            s_pendingKeys.Clear();
-            s_downKeys.Clear();
-            s_pendingTap = null;
-            s_currentTap = null;
-            mousePosition = Vector3.zero;
         }
     }
 

@@ -50,9 +50,9 @@ namespace UnityEngine.Events
 
 namespace UnityEngine.UI
 {
+    /// <summary>Unity's raycaster asks it whether a point hits; the stand-in's raycast never does, so it declares nothing.</summary>
     public interface ICanvasRaycastFilter
     {
-        bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera);
     }
 
     public abstract class Graphic : UIBehaviour
@@ -70,17 +70,11 @@ namespace UnityEngine.UI
         public enum Type
         {
             Simple = 0,
-            Sliced = 1,
-            Tiled = 2,
             Filled = 3,
         }
 
         public enum FillMethod
         {
-            Horizontal = 0,
-            Vertical = 1,
-            Radial90 = 2,
-            Radial180 = 3,
             Radial360 = 4,
         }
 
@@ -90,9 +84,9 @@ namespace UnityEngine.UI
 
         public Type type { get; set; } = Type.Simple;
 
-        public FillMethod fillMethod { get; set; } = FillMethod.Radial360;
+        public FillMethod fillMethod { get; } = FillMethod.Radial360;
 
-        public bool fillClockwise { get; set; } = true;
+        public bool fillClockwise { get; } = true;
 
         /// <summary>Kept within 0..1, as Unity does.</summary>
         public float fillAmount
@@ -125,7 +119,7 @@ namespace UnityEngine.UI
 
     public class Selectable : UIBehaviour
     {
-        public bool interactable { get; set; } = true;
+        public bool interactable { get; } = true;
 
         /// <summary>Interactable and enabled on an active object.</summary>
         public virtual bool IsInteractable() => interactable && IsActive();
@@ -135,7 +129,7 @@ namespace UnityEngine.UI
     {
         public class ButtonClickedEvent : UnityEvent { }
 
-        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+        public ButtonClickedEvent onClick { get; } = new ButtonClickedEvent();
 
         /// <summary>A tap runs onClick when the button is active and interactable.</summary>
         public virtual void OnPointerClick(PointerEventData eventData)
@@ -179,7 +173,7 @@ namespace UnityEngine.UI
 
         public Vector2 velocity { get; set; }
 
-        public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();
+        public ScrollRectEvent onValueChanged { get; } = new ScrollRectEvent();
 
         public virtual void OnBeginDrag(PointerEventData eventData)
         {
