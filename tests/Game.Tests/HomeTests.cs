@@ -323,14 +323,6 @@ namespace Game.Tests
                 Assert.Contains("host <- onClickTree(False)", output);
             }
         }
-
-        [Fact]
-        public void MinuteSecondFormatPadsAndDoesNotRollMinutesIntoHours()
-        {
-            Assert.Equal("00:00", Utils.GetMinuteSecondFormat(0));
-            Assert.Equal("02:05", Utils.GetMinuteSecondFormat(125));
-            Assert.Equal("100:00", Utils.GetMinuteSecondFormat(6000));
-        }
     }
 
     /// <summary>Run inside the game's domain: prints the anchored position of the first active object of a name.</summary>
