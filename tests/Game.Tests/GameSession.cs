@@ -16,6 +16,9 @@ namespace Game.Tests
         /// </summary>
         public const string Status = "send OnGetGameStatusSuccessEvent {\"user_name\":\"Ann\",\"head_img_url\":\"\",\"current_coin_value\":1200,\"cash_ratio\":10000,\"ingot_ratio\":10000,\"highest_level\":3,\"current_idiom_content\":\"{\\\"一心一意\\\":[1,2,3,4],\\\"意气风发\\\":[4,13,22,31]}\",\"current_idiom_answer\":\"心:2,气:13\",\"current_power\":5,\"max_power\":10,\"power_up_last_time\":3,\"power_up_interval\":300,\"user_unlock_level\":2,\"cash_cow_unlock_level\":1,\"house_unlock_level\":1,\"car_unlock_level\":1,\"luck_bag_switch\":true,\"luck_bag_interval_level\":2,\"future_first_reward_level\":5,\"future_first_reward_type\":1,\"future_first_reward_skin_level\":3}";
         public const string LoadLevel = "send OnLoadNextLevelEvent {\"red_packet_prop_count\":0,\"cross_word_bubble_type\":0}";
+        /// <summary>The host's answer to a finished level 3: level 4 is 一帆风顺, rewards at levels 5 and 10.</summary>
+        public const string Upgrade = "send OnUpgradeLevelEvent {\"current_level\":4,\"current_idiom_content\":\"{\\\"一帆风顺\\\":[1,2,3,4]}\",\"current_idiom_answer\":\"帆:2\",\"future_first_reward_level\":5," +
+            "\"future_first_reward_type\":1,\"future_first_reward_skin_level\":3,\"future_second_reward_level\":10,\"future_second_reward_type\":5,\"future_second_reward_skin_level\":0}";
 
         private AppDomain m_domain;
         private GameSession m_remote;

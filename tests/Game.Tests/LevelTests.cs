@@ -11,8 +11,7 @@ namespace Game.Tests
     {
         private const string Status = GameSession.Status;
         private const string Load = GameSession.LoadLevel;
-        private const string Upgrade = "send OnUpgradeLevelEvent {\"current_level\":4,\"current_idiom_content\":\"{\\\"一帆风顺\\\":[1,2,3,4]}\",\"current_idiom_answer\":\"帆:2\",\"future_first_reward_level\":5," +
-            "\"future_first_reward_type\":1,\"future_first_reward_skin_level\":3,\"future_second_reward_level\":10,\"future_second_reward_type\":5,\"future_second_reward_skin_level\":0}";
+        private const string Upgrade = GameSession.Upgrade;
         private const string Q = "Question_Root/UICtrlTiled(Clone)";
         private const string A = "Answer_Root/UICtrlTiled(Clone)";
         private const string Xin = "tap " + A + "[1]/Click_Button\nwait 1";

@@ -186,7 +186,7 @@ namespace Game.Tests
                 Assert.Contains("UICtrlGame(Clone)", output);
                 Assert.Contains("UICtrlSavingPot(Clone)/MainRoot_Trans", output);
 
-                output = game.Run("send OnUpgradeLevelEvent {\"current_level\":4,\"current_idiom_content\":\"{\\\"一帆风顺\\\":[1,2,3,4]}\",\"current_idiom_answer\":\"帆:2\",\"future_first_reward_level\":5,\"future_first_reward_type\":1,\"future_first_reward_skin_level\":3,\"future_second_reward_level\":10,\"future_second_reward_type\":5,\"future_second_reward_skin_level\":0}\n" +
+                output = game.Run(GameSession.Upgrade + "\n" +
                     "send OnSetIngotsValueEvent {\"ingots_value\":30000}\nshow\ntap IconRoot");
                 Assert.Contains("host <- setIngotsIconPosition(0, 1920)", output);
                 Assert.Contains("UICtrlComplete(Clone)", output);
