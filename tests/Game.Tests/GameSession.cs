@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Text;
 
 namespace Game.Tests
@@ -64,7 +65,7 @@ namespace Game.Tests
             {
                 return m_remote.Invoke(type, method);
             }
-            type.GetMethod(method).Invoke(null, null);
+            type.GetMethod(method, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Invoke(null, null);
             return Output();
         }
 

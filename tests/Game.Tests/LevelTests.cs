@@ -67,12 +67,12 @@ namespace Game.Tests
             }
         }
 
-        public static void WidenBar()
+        internal static void WidenBar()
         {
             UIManager.Instance.Load<UICtrlGame>().GetComponent<UIViewGame>().RedPacket_ProgressBar.sizeDelta = new Vector2(700, 30);
         }
 
-        public static void PrintBar()
+        internal static void PrintBar()
         {
             UIViewGame view = GameObject.Find("UICtrlGame(Clone)").GetComponent<UIViewGame>();
             Console.WriteLine("bar " + Math.Round(view.RedPacket_ProgressBar.sizeDelta.x) + " played " + view.RedPacketAnimation.Played.Count);
@@ -104,7 +104,7 @@ namespace Game.Tests
             }
         }
 
-        public static void PrintWrongAnimation()
+        internal static void PrintWrongAnimation()
         {
             Transform root = GameObject.Find("UICtrlGame(Clone)").GetComponent<UIViewGame>().Question_Root;
             Console.WriteLine("played " + string.Join(",", root.GetChild(1).GetComponent<UIViewTiled>().RootAnimation.Played));
@@ -181,7 +181,7 @@ namespace Game.Tests
             }
         }
 
-        public static void PrintMysteryGuid()
+        internal static void PrintMysteryGuid()
         {
             FieldInfo field = typeof(LevelManager).GetField("m_CurrentMysteriousData", BindingFlags.Instance | BindingFlags.NonPublic);
             Console.WriteLine(((TiledDataModel)field.GetValue(LevelManager.Instance)).Guid);

@@ -59,7 +59,7 @@ namespace Game.Tests
             }
         }
 
-        public static void UploadEvents()
+        internal static void UploadEvents()
         {
             // The schema report's fixed URL goes to a closed port on 127.0.0.1 instead of leaving the machine.
             WebRequest.DefaultWebProxy = new WebProxy(FreeUrl(), true);
@@ -93,7 +93,7 @@ namespace Game.Tests
             }
         }
 
-        public static void PostSync()
+        internal static void PostSync()
         {
             var sync = new HttpNetSync(Collector(), Key);
             sync.SetContentType("application/json");
