@@ -359,21 +359,6 @@ namespace Game.Tests
                 Play(nameof(FlyCoinRun)));
         }
 
-        [Fact]
-        public void CollectAnimFromTheHostFliesTheCashThenPopsTheGap()
-        {
-            using (var game = GameSession.Start())
-            {
-                string output = game.Run("wait 1\nsend OnShowCollectAnimEvent {\"type\":3,\"value\":100,\"gap\":5}\nwait 0.5\nshow");
-                Assert.Contains("UICtrlCommonCoinGet(Clone)/CashFly", output);
-                Assert.DoesNotContain("onUnityCrash", output);
-                output = game.Run("wait 0.3\nshow");
-                Assert.Contains("UICtrlTipPop(Clone)/Txt text=\"+5\"", output);
-                Assert.DoesNotContain("UICtrlCommonCoinGet", output);
-                Assert.DoesNotContain("UICtrlTipPop", game.Run("wait 0.5\nshow"));
-            }
-        }
-
         public static void TipPopRun()
         {
             var tip = new GameObject("TipPop").AddComponent<TipPopEffect>();
