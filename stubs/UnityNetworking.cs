@@ -87,10 +87,13 @@ namespace UnityEngine.Networking
 
         public void SetRequestHeader(string name, string value) { m_headers.Add((name, value)); }
 
-        /// <summary>Starts the request on a background thread; the operation is done when it has finished.</summary>
+        /// <summary>
+        /// Starts the request on a background thread; the operation is done when it has finished.
+        /// A request is sent once: sending it again throws, as in Unity.
+        /// </summary>
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
-            if (m_operation != null) return m_operation;
+            if (m_operation != null) throw new InvalidOperationException("UnityWebRequest has already been sent; its request cannot be sent again");
             m_operation = new UnityWebRequestAsyncOperation();
             var thread = new Thread(Run) { IsBackground = true, Name = "UnityWebRequest" };
             thread.Start();

@@ -13,6 +13,7 @@ namespace Game.Tests
     {
         private const string Key = "0123456789abcdef";
         private const string Events = "{\"events\":[{\"action\":\"login\"}]}";
+        private const string Again = "{\"events\":[{\"action\":\"logout\"}]}";
 
         private static string FreeUrl()
         {
@@ -24,7 +25,7 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// The event server on 127.0.0.1: takes one request, prints it and answers with an encrypted JSON body.
+        /// The event server on 127.0.0.1: prints each request and answers it with an encrypted JSON body.
         /// </summary>
         private static string Collector()
         {
@@ -34,12 +35,15 @@ namespace Game.Tests
             listener.Start();
             new Thread(() =>
             {
-                HttpListenerContext context = listener.GetContext();
-                string body = new StreamReader(context.Request.InputStream).ReadToEnd();
-                Console.WriteLine("collector <- " + context.Request.HttpMethod + " " + context.Request.ContentType + " " + body);
-                byte[] answer = Encoding.ASCII.GetBytes(RijndaelMgr.Encrypt128("{\"code\":0}", Key));
-                context.Response.OutputStream.Write(answer, 0, answer.Length);
-                context.Response.Close();
+                while (true)
+                {
+                    HttpListenerContext context = listener.GetContext();
+                    string body = new StreamReader(context.Request.InputStream).ReadToEnd();
+                    Console.WriteLine("collector <- " + context.Request.HttpMethod + " " + context.Request.ContentType + " " + body);
+                    byte[] answer = Encoding.ASCII.GetBytes(RijndaelMgr.Encrypt128("{\"code\":0}", Key));
+                    context.Response.OutputStream.Write(answer, 0, answer.Length);
+                    context.Response.Close();
+                }
             }) { IsBackground = true }.Start();
             return url;
         }
@@ -90,6 +94,11 @@ namespace Game.Tests
                 Assert.Contains("collector <- POST application/json " + RijndaelMgr.Encrypt128(Events, Key), output);
                 Assert.Contains("sync True", output);
                 Assert.Contains("unreachable False", output);
+                // One request an instance: a second Post on it is refused, as Unity refuses a second send.
+                output += game.Run("wait 0.5");
+                Assert.Contains("Exception: System.InvalidOperationException", output);
+                Assert.DoesNotContain(RijndaelMgr.Encrypt128(Again, Key), output);
+                Assert.DoesNotContain("again ", output);
             }
         }
 
@@ -97,7 +106,11 @@ namespace Game.Tests
         {
             var sync = new HttpNetSync(Collector(), Key);
             sync.SetContentType("application/json");
-            sync.Post(Events, ok => Console.WriteLine("sync " + ok));
+            sync.Post(Events, ok =>
+            {
+                Console.WriteLine("sync " + ok);
+                sync.Post(Again, again => Console.WriteLine("again " + again));
+            });
             new HttpNetSync(FreeUrl(), Key).Post(Events, ok => Console.WriteLine("unreachable " + ok));
         }
     }
