@@ -234,6 +234,42 @@ namespace Game.Tests
                 Play(nameof(TabsRun)));
         }
 
+        public class ProbeView : ui.framework.UIViewBase { }
+
+        public class ProbeProxy : ui.framework.UIProxyBase { }
+
+        public class ProbeCtrl : ui.framework.UICtrlBase<ProbeView, ProbeProxy>
+        {
+            public override void Open(ui.framework.UIDataBase data) { }
+            public override void Refresh() { }
+            public override void Close() { }
+            public override void OnDestroy() { Print("destroyed " + View.name); Destroy(); }
+            public override void OnViewNotify(int state) { }
+            public override void OnProxyNotify(int state) { Print(View.name + " got " + state); }
+        }
+
+        public static void ControllerRun()
+        {
+            var proxy = new ProbeProxy();
+            var parent = new ProbeCtrl();
+            parent.Attach(proxy, new GameObject("Parent").AddComponent<ProbeView>().gameObject);
+            parent.AttachUI<ProbeCtrl>(new GameObject("Bound").AddComponent<ProbeView>().gameObject);
+            parent.Instantiate<ProbeCtrl>(new GameObject("Row").AddComponent<ProbeView>().gameObject, parent.View.transform);
+            proxy.NotifyUI(1);
+            parent.Childs[0].OnDestroy();
+            parent.Childs.RemoveAt(0);
+            proxy.NotifyUI?.Invoke(2);
+            parent.OnDestroy();
+            Print("children " + parent.Childs.Count + " unhooked " + (proxy.NotifyUI == null));
+        }
+
+        [Fact]
+        public void ChildControllersShareTheProxyAndGoWithTheirParent()
+        {
+            Assert.Equal("Parent got 1\nBound got 1\nRow(Clone) got 1\ndestroyed Bound\nParent got 2\nRow(Clone) got 2\ndestroyed Parent\ndestroyed Row(Clone)\nchildren 0 unhooked True\n",
+                Play(nameof(ControllerRun)));
+        }
+
         public class Row : MonoBehaviour, IInfiniteSliderItem
         {
             public int Index;

@@ -14,7 +14,7 @@ namespace ui.framework
         private UICtrlBase<T>.UIState m_state;
 
         /// <summary>
-        /// The proxy calls this with a state code once Attach has set NotifyUI.
+        /// The proxy calls this with a state code once Attach has added it to NotifyUI.
         /// </summary>
         public abstract void OnProxyNotify(int state);
 
@@ -35,16 +35,21 @@ namespace ui.framework
 			// The cast throws if the proxy passed in is not of type P.
 			m_proxy = (P)ProxyBase;
 			// Hooked before base.Attach so the callback is already in place while the base attach
-			// runs.
-			m_proxy.NotifyUI = OnProxyNotify;
+			// runs. Added, not assigned: child controllers share this proxy.
+			m_proxy.NotifyUI += OnProxyNotify;
 			base.Attach(ProxyBase,root);
 		}
 
 		public override void Destroy(bool imme = true)
 		{
 			// Unhook first so the proxy stops calling into a destroyed controller. Requires Attach
-			// to have run, otherwise m_proxy is null.
-			m_proxy.NotifyUI = null;
+			// to have run, otherwise m_proxy is null. The children go with this controller.
+			m_proxy.NotifyUI -= OnProxyNotify;
+			foreach (IUICtrlBase child in m_childs)
+			{
+				child.OnDestroy();
+			}
+			m_childs.Clear();
 			base.Destroy(imme);
 		}
 

@@ -11,7 +11,7 @@ namespace ui.framework
         protected Dictionary<string, UIDataBase> m_uidatas;
 
         /// <summary>
-        /// Set by the attached controller; the proxy calls it with a state code.
+        /// Each attached controller adds its callback; the proxy calls it with a state code.
         /// </summary>
         public Action<int> NotifyUI;
 
