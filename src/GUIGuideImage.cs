@@ -16,6 +16,7 @@ public class GUIGuideImage : Image, ICanvasRaycastFilter
     public void SetRaycastPosition(RectTransform position)
     {
         m_ClickPosition = position;
+        m_ConvertPoint = false;
     }
     
     // 坐标转换标记
@@ -38,13 +39,15 @@ public class GUIGuideImage : Image, ICanvasRaycastFilter
     {
         if (null != m_ClickPosition)
         {
-            // The screen point is computed once, so if the target moves or the camera changes
-            // later, the hole stays where it was.
+            // The screen point is computed once per target, so if the target moves or the camera
+            // changes later, the hole stays where it was.
             if (!m_ConvertPoint)
             {
                 m_ConvertPoint = true;
                 
-                ClickScreen = eventCamera.WorldToScreenPoint(m_ClickPosition.position);
+                // A screen-space overlay canvas has no event camera; its world positions are
+                // screen points.
+                ClickScreen = eventCamera != null ? eventCamera.WorldToScreenPoint(m_ClickPosition.position) : m_ClickPosition.position;
                 
                 var rect       = m_ClickPosition.rect;
                 // rect.x and rect.y are the rect's corner offsets, so the half-size depends on the

@@ -24,6 +24,8 @@ public class GUIScrollRect : ScrollRect
             m_parent = parent.GetComponentInParent<GUIScrollRect>();
         }
         m_direction = horizontal ? Direction.Horizontal : Direction.Vertical;
+        // Until a drag picks an axis, the wheel scrolls this list, not its parent.
+        m_beginDragDirection = m_direction;
     }
 
     public void SetParentGUISrollRect(GUIScrollRect father)

@@ -171,12 +171,17 @@ namespace Game.Tests
             {
                 Print(point + " " + guide.IsRaycastLocationValid(point, camera));
             }
+            target.position = new Vector3(500, 600);
+            guide.SetRaycastPosition(target);
+            var overlay = new GameObject("Overlay").AddComponent<GUIGuideImage>();
+            overlay.SetRaycastPosition(target);
+            Print("moved " + guide.IsRaycastLocationValid(new Vector2(500, 600), camera) + " overlay " + overlay.IsRaycastLocationValid(new Vector2(500, 600), null));
         }
 
         [Fact]
         public void GuideImageLetsRaycastsThroughABoxAroundItsTarget()
         {
-            Assert.Equal("none True\n(200.0, 300.0) False\n(225.0, 315.0) False\n(235.0, 300.0) True\n(200.0, 320.0) True\n",
+            Assert.Equal("none True\n(200.0, 300.0) False\n(225.0, 315.0) False\n(235.0, 300.0) True\n(200.0, 320.0) True\nmoved False overlay False\n",
                 Play(nameof(GuideImageRun)));
         }
 
@@ -207,6 +212,30 @@ namespace Game.Tests
         {
             Assert.Equal("BeginDrag\nBeginDrag\nouter (0.0, 30.0) inner (0.0, 0.0)\nBeginDrag\nouter (0.0, 30.0) inner (40.0, 0.0)\n",
                 Play(nameof(ScrollRun)));
+        }
+
+        public class WheelProbe : MonoBehaviour, IScrollHandler
+        {
+            public void OnScroll(PointerEventData data) => Print("wheel " + name);
+        }
+
+        public static void WheelRun()
+        {
+            var outer = new GameObject("Outer").AddComponent<GUIScrollRect>();
+            outer.gameObject.AddComponent<WheelProbe>();
+            var innerGo = new GameObject("Inner");
+            innerGo.SetActive(false);
+            innerGo.transform.SetParent(outer.transform, false);
+            innerGo.AddComponent<GUIScrollRect>().horizontal = false;
+            innerGo.AddComponent<WheelProbe>();
+            innerGo.SetActive(true);
+            ExecuteEvents.Execute(innerGo, new PointerEventData(EventSystem.current), ExecuteEvents.scrollHandler);
+        }
+
+        [Fact]
+        public void WheelOverANestedVerticalListBeforeAnyDragScrollsThatList()
+        {
+            Assert.Equal("wheel Inner\n", Play(nameof(WheelRun)));
         }
 
         public static void TabsRun()
