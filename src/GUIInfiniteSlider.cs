@@ -290,7 +290,7 @@ public class GUIInfiniteSlider : MonoBehaviour
                 var selfRect = Items[i].GetSelfRect();
                 selfRect.localPosition = (!isVer)
                     ? new Vector3(m_maxContentSize - (Items.Count - 1 - i) * EachOffset - (Items.Count - i - 1) * item.rect.width - item.rect.width / 2,
-                        ContentRect.rect.width / 2, 0)
+                        -m_viewHeight / 2, 0)
                     : new Vector3(ContentRect.rect.width / 2,
                         -(m_maxContentSize - (Items.Count - 1 - i) * EachOffset - (Items.Count - i - 1) * item.rect.height - item.rect.height / 2),
                         0);
@@ -314,7 +314,7 @@ public class GUIInfiniteSlider : MonoBehaviour
                 var selfRect = Items[i].GetSelfRect();
                 selfRect.localPosition = (!isVer)
                     ? new Vector3(m_maxContentSize - (Items.Count - 1 - i) * EachOffset - (Items.Count - i - 1) * item.rect.width - item.rect.width / 2,
-                        -ContentRect.rect.width / 2, 0)
+                        -m_viewHeight / 2, 0)
                     : new Vector3(ContentRect.rect.width / 2,
                         -(m_maxContentSize - (Items.Count - 1 - i) * EachOffset - (Items.Count - i - 1) * item.rect.height - item.rect.height / 2),
                         0);
@@ -342,7 +342,7 @@ public class GUIInfiniteSlider : MonoBehaviour
             {
                 var selfRect = Items[k].GetSelfRect();
                 selfRect.localPosition = (!isVer)
-                    ? new Vector3(RemainOffset + (j + k) * EachOffset + (j + k) * item.rect.width + item.rect.width / 2, -ContentRect.rect.width / 2,
+                    ? new Vector3(RemainOffset + (j + k - 1) * EachOffset + (j + k) * item.rect.width - item.rect.width / 2, -m_viewHeight / 2,
                         0)
                     : new Vector3(ContentRect.rect.width / 2, -(RemainOffset + (j + k - 1) * EachOffset + (j + k) * item.rect.height  - item.rect.height / 2),
                         0);

@@ -37,8 +37,9 @@ public class GUIProgress : MonoBehaviour
         {
             if (m_isLinear)
             {
-                // Step assumes 60 steps per second: speed 100 fills 1/60 of the range each step.
-                m_curX += LinearSliderSpeed / 60f/ 100f;
+                // Speed is percent per second: speed 100 fills the range in one second whatever
+                // the physics rate.
+                m_curX += LinearSliderSpeed / 100f * Time.fixedDeltaTime;
             } else
             {
                 m_curX = Mathf.Lerp(m_curX, m_tarX, Time.fixedDeltaTime * SmoothSliderSpeed);

@@ -354,6 +354,42 @@ namespace Game.Tests
                 Play(nameof(SliderRun)));
         }
 
+        public static void SideSliderRun()
+        {
+            var slider = new GameObject("Side").AddComponent<GUIInfiniteSlider>();
+            slider.Scroller.vertical = false;
+            slider.Scroller.content = slider.ContentRect;
+            slider.ViewRect.sizeDelta = new Vector2(500 - Screen.width, 100 - Screen.height);
+            slider.ItemWidth = 100;
+            slider.EachOffset = 10;
+            InfiniteSliderItemFactory.Create(slider.Type, slider);
+            for (int i = slider.GetCount(new Rect(0, 0, 100, 100)); i > 0; i--)
+            {
+                var row = new GameObject("Row").AddComponent<Row>();
+                row.transform.SetParent(slider.ContentRect, false);
+                row.GetSelfRect().sizeDelta = new Vector2(100 - Screen.width, 100 - Screen.height);
+                slider.Items.Add(row);
+            }
+            slider.InitInfiniteSlider(20);
+            foreach (int index in new[] { -1, 5, 18 })
+            {
+                if (index >= 0) slider.SetOriPosByIndex(index);
+                var rows = new List<string>();
+                foreach (IInfiniteSliderItem item in slider.Items)
+                {
+                    rows.Add(((Row)item).Index + "@" + item.GetSelfRect().localPosition.x + "," + item.GetSelfRect().localPosition.y);
+                }
+                Print(string.Join(" ", rows));
+            }
+        }
+
+        [Fact]
+        public void HorizontalSliderPlacesEachRowAtItsIndexInsideTheView()
+        {
+            Assert.Equal("0@50,-50 1@160,-50 2@270,-50 3@380,-50 4@490,-50 5@600,-50\n5@600,-50 6@710,-50 7@820,-50 8@930,-50 9@1040,-50 10@1150,-50\n" +
+                "14@1590,-50 15@1700,-50 16@1810,-50 17@1920,-50 18@2030,-50 19@2140,-50\n", Play(nameof(SideSliderRun)));
+        }
+
         public static void AnyKeyRun()
         {
             var popup = new GameObject("Popup").AddComponent<AnyKeyTrigger>();
