@@ -6,6 +6,8 @@ using UnityEngine.UI;
 public class UICtrlGuide : UICtrlBase<UIViewGuide>
 {
     private GuideData m_GuideData;
+    private Canvas m_AddedCanvas;
+    private GraphicRaycaster m_AddedRaycaster;
 
     public override void Open(UIDataBase data)
     {
@@ -27,11 +29,19 @@ public class UICtrlGuide : UICtrlBase<UIViewGuide>
         View.Tips.text = m_GuideData.Tips_Content;
 
         // The override canvas lifts the target above the overlay, and the raycaster keeps it
-        // clickable; both are removed again in OnDestroy.
-        Canvas canvas = m_GuideData.Guide_Object.AddComponent<Canvas>();
+        // clickable; a target's own ones are used, and only those added here are removed again
+        // in OnDestroy.
+        Canvas canvas = m_GuideData.Guide_Object.GetComponent<Canvas>();
+        if (canvas == null)
+        {
+            canvas = m_AddedCanvas = m_GuideData.Guide_Object.AddComponent<Canvas>();
+        }
         canvas.overrideSorting = true;
         canvas.sortingOrder = 2500;
-        m_GuideData.Guide_Object.AddComponent<GraphicRaycaster>();
+        if (m_GuideData.Guide_Object.GetComponent<GraphicRaycaster>() == null)
+        {
+            m_AddedRaycaster = m_GuideData.Guide_Object.AddComponent<GraphicRaycaster>();
+        }
 
         //目标对象的位置
         float tipsHeight = (this.View.MainRoot_Trans.rect.height / 1920f - 1f) * 0.6f + m_GuideData.Tips_Distance;
@@ -53,8 +63,8 @@ public class UICtrlGuide : UICtrlBase<UIViewGuide>
     {
         // The hand goes back first so it is not left under the target object.
         this.View.Hand.SetParent(View.transform);
-        MonoBehaviour.Destroy(m_GuideData.Guide_Object.GetComponent<GraphicRaycaster>());
-        MonoBehaviour.Destroy(m_GuideData.Guide_Object.GetComponent<Canvas>());
+        MonoBehaviour.Destroy(m_AddedRaycaster);
+        MonoBehaviour.Destroy(m_AddedCanvas);
 
         UIManager.Instance.RemoveUI<UICtrlGuide>();
         Destroy(true);

@@ -230,6 +230,8 @@ public class UICtrlTiled : UICtrlBase<UIViewTiled>
         View.RootAnimation.Play("Anim_UICtrlTiled_Wrong");
 
         AudiosManager.Instance.PlayOneShot(3);
+        // The callback runs once the animation has started, not when it ends.
+        callback?.Invoke();
     }
 
     public void PlayCompleteAnimation()

@@ -129,6 +129,21 @@ namespace Game.Tests
             }
         }
 
+        internal static void PlayWrongWithCallback()
+        {
+            var screen = (UICtrlGame)GUIManagerCommon.Instance.UIList.Find(ui => ui is UICtrlGame);
+            ((UICtrlTiled)screen.Childs[0]).PlayContentWrongAnimation(() => Console.WriteLine("called back"));
+        }
+
+        [Fact]
+        public void TheWrongAnimationCallsItsCallerBack()
+        {
+            using (var game = Level())
+            {
+                Assert.Contains("called back", game.Invoke(typeof(LevelTests), "PlayWrongWithCallback"));
+            }
+        }
+
         [Fact]
         public void RestartHowToPlayAndHome()
         {

@@ -104,6 +104,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void WithdrawGuideUsesAndKeepsTheButtonsOwnCanvas()
+        {
+            using (var game = Start(out _))
+            {
+                game.Invoke(typeof(TopBarProbe), "GiveTixianACanvas");
+                game.Run("send OnShowWithDrawGuideEvent {}");
+                game.Invoke(typeof(TopBarProbe), "RefreshGuide");
+                Assert.Contains("onClickWithdrawGuide()", game.Run("tap TixianBtn\nwait 0.1"));
+                Assert.Equal("canvases 1 own True raycasters 0\n", game.Invoke(typeof(TopBarProbe), "PrintTixianCanvas").Replace("\r", ""));
+            }
+        }
+
+        [Fact]
         public void LayoutFollowsTheScreen()
         {
             using (var game = Start(out _))
@@ -245,6 +258,19 @@ namespace Game.Tests
                 Canvas canvas = GameObject.Find(name).GetComponent<Canvas>();
                 Console.WriteLine(name + (canvas == null ? " flat" : " raised " + canvas.overrideSorting + " " + canvas.sortingOrder));
             }
+        }
+
+        private static Canvas s_ownCanvas;
+
+        public static void GiveTixianACanvas() => s_ownCanvas = GameObject.Find("TixianBtn").AddComponent<Canvas>();
+
+        public static void RefreshGuide() => ((UICtrlGuide)GUIManagerCommon.Instance.UIList.Find(ui => ui is UICtrlGuide)).Refresh();
+
+        public static void PrintTixianCanvas()
+        {
+            GameObject button = GameObject.Find("TixianBtn");
+            Console.WriteLine("canvases " + button.GetComponents<Canvas>().Length + " own " + (button.GetComponent<Canvas>() == s_ownCanvas) +
+                " raycasters " + button.GetComponents<UnityEngine.UI.GraphicRaycaster>().Length);
         }
 
         public static void PlaceTargets()
