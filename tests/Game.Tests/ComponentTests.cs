@@ -171,12 +171,17 @@ namespace Game.Tests
             {
                 Print(point + " " + guide.IsRaycastLocationValid(point, camera));
             }
+            target.position = new Vector3(500, 600);
+            guide.SetRaycastPosition(target);
+            var overlay = new GameObject("Overlay").AddComponent<GUIGuideImage>();
+            overlay.SetRaycastPosition(target);
+            Print("moved " + guide.IsRaycastLocationValid(new Vector2(500, 600), camera) + " overlay " + overlay.IsRaycastLocationValid(new Vector2(500, 600), null));
         }
 
         [Fact]
         public void GuideImageLetsRaycastsThroughABoxAroundItsTarget()
         {
-            Assert.Equal("none True\n(200.0, 300.0) False\n(225.0, 315.0) False\n(235.0, 300.0) True\n(200.0, 320.0) True\n",
+            Assert.Equal("none True\n(200.0, 300.0) False\n(225.0, 315.0) False\n(235.0, 300.0) True\n(200.0, 320.0) True\nmoved False overlay False\n",
                 Play(nameof(GuideImageRun)));
         }
 
@@ -209,6 +214,30 @@ namespace Game.Tests
                 Play(nameof(ScrollRun)));
         }
 
+        public class WheelProbe : MonoBehaviour, IScrollHandler
+        {
+            public void OnScroll(PointerEventData data) => Print("wheel " + name);
+        }
+
+        public static void WheelRun()
+        {
+            var outer = new GameObject("Outer").AddComponent<GUIScrollRect>();
+            outer.gameObject.AddComponent<WheelProbe>();
+            var innerGo = new GameObject("Inner");
+            innerGo.SetActive(false);
+            innerGo.transform.SetParent(outer.transform, false);
+            innerGo.AddComponent<GUIScrollRect>().horizontal = false;
+            innerGo.AddComponent<WheelProbe>();
+            innerGo.SetActive(true);
+            ExecuteEvents.Execute(innerGo, new PointerEventData(EventSystem.current), ExecuteEvents.scrollHandler);
+        }
+
+        [Fact]
+        public void WheelOverANestedVerticalListBeforeAnyDragScrollsThatList()
+        {
+            Assert.Equal("wheel Inner\n", Play(nameof(WheelRun)));
+        }
+
         public static void TabsRun()
         {
             var root = new GameObject("Tabs").AddComponent<GUITabTriggerRoot>();
@@ -232,6 +261,42 @@ namespace Game.Tests
         {
             Assert.Equal("cursor (0.0, -6.0, 0.0) width 280\npage 4\ncursor (400.0, -6.0, 0.0) widths 200 280\nplayed ui_anim_tab_bth_close ui_anim_tab_bth_open\n",
                 Play(nameof(TabsRun)));
+        }
+
+        public class ProbeView : ui.framework.UIViewBase { }
+
+        public class ProbeProxy : ui.framework.UIProxyBase { }
+
+        public class ProbeCtrl : ui.framework.UICtrlBase<ProbeView, ProbeProxy>
+        {
+            public override void Open(ui.framework.UIDataBase data) { }
+            public override void Refresh() { }
+            public override void Close() { }
+            public override void OnDestroy() { Print("destroyed " + View.name); Destroy(); }
+            public override void OnViewNotify(int state) { }
+            public override void OnProxyNotify(int state) { Print(View.name + " got " + state); }
+        }
+
+        public static void ControllerRun()
+        {
+            var proxy = new ProbeProxy();
+            var parent = new ProbeCtrl();
+            parent.Attach(proxy, new GameObject("Parent").AddComponent<ProbeView>().gameObject);
+            parent.AttachUI<ProbeCtrl>(new GameObject("Bound").AddComponent<ProbeView>().gameObject);
+            parent.Instantiate<ProbeCtrl>(new GameObject("Row").AddComponent<ProbeView>().gameObject, parent.View.transform);
+            proxy.NotifyUI(1);
+            parent.Childs[0].OnDestroy();
+            parent.Childs.RemoveAt(0);
+            proxy.NotifyUI?.Invoke(2);
+            parent.OnDestroy();
+            Print("children " + parent.Childs.Count + " unhooked " + (proxy.NotifyUI == null));
+        }
+
+        [Fact]
+        public void ChildControllersShareTheProxyAndGoWithTheirParent()
+        {
+            Assert.Equal("Parent got 1\nBound got 1\nRow(Clone) got 1\ndestroyed Bound\nParent got 2\nRow(Clone) got 2\ndestroyed Parent\ndestroyed Row(Clone)\nchildren 0 unhooked True\n",
+                Play(nameof(ControllerRun)));
         }
 
         public class Row : MonoBehaviour, IInfiniteSliderItem
@@ -287,6 +352,42 @@ namespace Game.Tests
         {
             Assert.Equal("content 0 700 rows 0@-50 1@-150 2@-250 3@-350 4@-450 5@-550 6@-650\narrived\ncontent 800 1400 rows 7@-750 8@-850 9@-950 10@-1050 11@-1150 12@-1250 13@-1350\ncontent 300 1000 rows 3@-350 4@-450 5@-550 6@-650 7@-750 8@-850 9@-950\ncontent 1500 2000 rows 13@-1350 14@-1450 15@-1550 16@-1650 17@-1750 18@-1850 19@-1950\n",
                 Play(nameof(SliderRun)));
+        }
+
+        public static void SideSliderRun()
+        {
+            var slider = new GameObject("Side").AddComponent<GUIInfiniteSlider>();
+            slider.Scroller.vertical = false;
+            slider.Scroller.content = slider.ContentRect;
+            slider.ViewRect.sizeDelta = new Vector2(500 - Screen.width, 100 - Screen.height);
+            slider.ItemWidth = 100;
+            slider.EachOffset = 10;
+            InfiniteSliderItemFactory.Create(slider.Type, slider);
+            for (int i = slider.GetCount(new Rect(0, 0, 100, 100)); i > 0; i--)
+            {
+                var row = new GameObject("Row").AddComponent<Row>();
+                row.transform.SetParent(slider.ContentRect, false);
+                row.GetSelfRect().sizeDelta = new Vector2(100 - Screen.width, 100 - Screen.height);
+                slider.Items.Add(row);
+            }
+            slider.InitInfiniteSlider(20);
+            foreach (int index in new[] { -1, 5, 18 })
+            {
+                if (index >= 0) slider.SetOriPosByIndex(index);
+                var rows = new List<string>();
+                foreach (IInfiniteSliderItem item in slider.Items)
+                {
+                    rows.Add(((Row)item).Index + "@" + item.GetSelfRect().localPosition.x + "," + item.GetSelfRect().localPosition.y);
+                }
+                Print(string.Join(" ", rows));
+            }
+        }
+
+        [Fact]
+        public void HorizontalSliderPlacesEachRowAtItsIndexInsideTheView()
+        {
+            Assert.Equal("0@50,-50 1@160,-50 2@270,-50 3@380,-50 4@490,-50 5@600,-50\n5@600,-50 6@710,-50 7@820,-50 8@930,-50 9@1040,-50 10@1150,-50\n" +
+                "14@1590,-50 15@1700,-50 16@1810,-50 17@1920,-50 18@2030,-50 19@2140,-50\n", Play(nameof(SideSliderRun)));
         }
 
         public static void AnyKeyRun()
