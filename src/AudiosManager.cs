@@ -392,20 +392,20 @@ public class AudiosManager
     }
 
     /// <summary>
-    /// Only clips whose data is already fully loaded count as playable. Clips still loading return
-    /// false this call.
+    /// A clip whose data is not loaded is loaded first. Only clips whose data is then fully loaded
+    /// count as playable. Clips still loading return false this call.
     /// </summary>
     private bool CheckAudioLoaded(AudioInfo info)
     {
         if(info.Clip == null)
             return false;
+       if (!(info.Clip).LoadAudioData())
+            return false;
+
         if (info.Clip.loadState != AudioDataLoadState.Loaded) {
             return false;
         }
        
-       if (!(info.Clip).LoadAudioData())
-            return false;
-
         return true;
     }
 

@@ -1,4 +1,4 @@
-// Stand-in for Unity's audio API: AudioClip (a blank placeholder, one second long, always loaded),
+// Stand-in for Unity's audio API: AudioClip (a blank placeholder, one second long, loaded until UnloadAudioData),
 // AudioSource (records and prints what it is told to play: "sound <- <clip name>"), and from
 // UnityEngine.Audio the AudioMixer (keeps the floats set on it) and AudioMixerGroup.
 using System.Collections.Generic;
@@ -8,6 +8,7 @@ namespace UnityEngine
 {
     public enum AudioDataLoadState
     {
+        Unloaded = 0,
         Loaded = 2,
     }
 
@@ -19,9 +20,20 @@ namespace UnityEngine
         /// <summary>Every placeholder clip lasts one second.</summary>
         public float length => 1f;
 
-        public AudioDataLoadState loadState => AudioDataLoadState.Loaded;
+        public AudioDataLoadState loadState { get; private set; } = AudioDataLoadState.Loaded;
 
-        public bool LoadAudioData() => true;
+        /// <summary>Loads the data at once, as Unity does for a clip not loaded in the background.</summary>
+        public bool LoadAudioData()
+        {
+            loadState = AudioDataLoadState.Loaded;
+            return true;
+        }
+
+        public bool UnloadAudioData()
+        {
+            loadState = AudioDataLoadState.Unloaded;
+            return true;
+        }
     }
 
     public sealed class AudioSource : Behaviour

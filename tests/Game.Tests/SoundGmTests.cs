@@ -61,6 +61,8 @@ namespace Game.Tests
                 // Only PlayOneShot asks User.EnableSound.
                 Assert.Equal(new[] { "sound <- Audio/Game_Answer_Wrong", "source  False", "source Audio/Game_Answer_Wrong False", "source  False" }, Lines(Call(game, "OneShots"), "so"));
                 game.Run(SoundOn);
+                // A clip whose data is not loaded is loaded when it is played.
+                Call(game, "UnloadClick");
                 string on = Call(game, "OneShots");
                 Assert.Contains("source Audio/Button_Click,Audio/Game_Collect_Redpacket False", on);
                 Assert.Single(Lines(on, "Error: <color=#ffff00>[Match3Log-assert]: </color>AudiosTable dont has audio resource:99"));
@@ -151,6 +153,11 @@ namespace Game.Tests
                 AudiosManager.Instance.PlayOneShot(99);
                 LimitSound();
                 PrintSources();
+            }
+
+            public static void UnloadClick()
+            {
+                Resources.Load<AudioClip>("Audio/Button_Click").UnloadAudioData();
             }
 
             public static void LimitSound()
