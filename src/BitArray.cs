@@ -68,5 +68,6 @@ public class BitArray
         // Takes the other instance's array by reference, so later Set calls on either instance
         // change both.
         m_array = bit.m_array;
+        m_size = bit.m_size;
     }
 }

@@ -37,9 +37,9 @@ public class TimeUtils {
     }
 
     public static long GetTotalMillisecondsSince1970UTC () {
-        // Both sides are local time, so the zone offset cancels and the count runs from the Unix
-        // epoch.
-        TimeSpan totalTime = DateTime.Now.Subtract (LocalTime_1970_01_01);
+        // Both sides are UTC, so the count runs from the Unix epoch whatever offset the zone had in
+        // 1970 or has today.
+        TimeSpan totalTime = DateTime.UtcNow.Subtract (DateTime_1970_01_01);
         return (long)totalTime.TotalMilliseconds;
     }
 
@@ -110,12 +110,13 @@ public class TimeUtils {
     }
 
     public static DateTime GetLocalTime (uint timeStamp) {
-        DateTime dtStart = LocalTime_1970_01_01;
+        DateTime dtStart = DateTime_1970_01_01;
         // Appending seven zeros multiplies by 10^7, turning seconds into 100 ns ticks; 1 becomes
         // 10000000 ticks, which is one second.
         long lTime = long.Parse (timeStamp + "0000000");
         TimeSpan toNow = new TimeSpan (lTime);
-        return dtStart.Add (toNow);
+        // The stamp counts from the Unix epoch in UTC; it takes the zone's offset on its own date.
+        return TimeZoneInfo.ConvertTimeFromUtc (dtStart.Add (toNow), TimeZoneInfo.Local);
     }
 
     public static string GetRemainTimeUntilClose (string endTime, out float refreshInterval) {
@@ -426,9 +427,8 @@ public class TimeUtils {
     public static bool IsSameDayAboutNow (string str) {
         DateTime time;
         if (DateTime.TryParse (str, out time)) {
-            // Only the day of the month is compared, so the same day number in another month also
-            // matches.
-            return DateTime.Now.Day.Equals (time.Day);
+            // The whole date is compared, so the same day number in another month does not match.
+            return DateTime.Now.Date.Equals (time.Date);
         }
         return false;
     }
@@ -437,7 +437,7 @@ public class TimeUtils {
         DateTime time;
         if (DateTime.TryParse (str, out time)) {
             // Adding the day first lets the last day of a month match the first of the next.
-            return (DateTime.Now.Day).Equals (time.AddDays (1).Day);
+            return (DateTime.Now.Date).Equals (time.AddDays (1).Date);
         }
         return false;
     }

@@ -59,6 +59,41 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void StampsTakeTheZoneOffsetOfTheirOwnDate()
+        {
+            string tz = Environment.GetEnvironmentVariable("TZ");
+            try
+            {
+                // Mono reads TZ again once the cached zone is cleared. Berlin is +1 in 1970, +2 in July.
+                SetZone("Europe/Berlin");
+                Assert.Equal("2024-07-01 14:00:00", TimeUtils.FormatDateTime(1719835200));
+                // Singapore is +7:30 in 1970 and +8 today.
+                SetZone("Asia/Singapore");
+                Assert.InRange(TimeUtils.GetTotalMillisecondsSince1970UTC() - DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(), -60000, 60000);
+            }
+            finally
+            {
+                SetZone(tz);
+            }
+        }
+
+        private static void SetZone(string tz)
+        {
+            Environment.SetEnvironmentVariable("TZ", tz);
+            TimeZoneInfo.ClearCachedData();
+        }
+
+        [Fact]
+        public void SameDayAndPreviousDayCompareWholeDates()
+        {
+            DateTime now = DateTime.Now;
+            Assert.True(TimeUtils.IsSameDayAboutNow(now.ToString("s")));
+            Assert.False(TimeUtils.IsSameDayAboutNow(now.AddYears(-1).ToString("s")));
+            Assert.True(TimeUtils.IsPreDayAboutNow(now.AddDays(-1).ToString("s")));
+            Assert.False(TimeUtils.IsPreDayAboutNow(now.AddYears(-1).AddDays(-1).ToString("s")));
+        }
+
+        [Fact]
         public void ConvertStringToDateTimeReadsEightToFourteenDigits()
         {
             Assert.Equal(new DateTime(2024, 3, 5), TimeUtils.ConvertStringToDateTime("20240305"));
@@ -98,6 +133,14 @@ namespace Game.Tests
             copy.Copy(bits);
             Assert.True(copy.get(31));
             Assert.False(copy.get(0));
+
+            // Copy takes the other's size too, narrower or wider.
+            bits.Set(true, 37);
+            var narrow = new BitArray(0, 1);
+            narrow.Copy(bits);
+            Assert.True(narrow.get(37));
+            copy.Copy(new BitArray(0, 1));
+            Assert.False(copy.get(37));
         }
 
         [Fact]
