@@ -334,7 +334,7 @@ public class HomeManager
             GameStatusData.current_power++;
             // Resetting to the interval starts the next regeneration countdown; at max power the
             // countdown stays at zero.
-            GameStatusData.power_up_last_time = GameStatusData.power_up_interval;
+            GameStatusData.power_up_last_time = GameStatusData.current_power < GameStatusData.max_power ? GameStatusData.power_up_interval : 0;
         }
     }
 

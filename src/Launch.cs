@@ -66,9 +66,9 @@ public class Launch : MonoBehaviour {
         if (null != sa) {
             callback(sa);
         } else {
-            // m_loadData is shared by every request, so two atlas requests in flight reuse the
-            // same load state.
-            m_loadData.Reset();
+            // Each request gets load state of its own, so two atlas requests in flight do not
+            // reset or overwrite each other's.
+            m_loadData = new AsyncUILoadBundleData();
             StartCoroutine(PreLoadAtlas(m_loadData, tag, callback));
         }
     }

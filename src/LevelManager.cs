@@ -351,11 +351,12 @@ public class LevelManager: Singleton<LevelManager>
     }
 
     /// <summary>
-    /// The 0.7 second timer lands here. If the guide is already in Started, it is not opened twice.
+    /// The 0.7 second timer lands here. If the guide is already in Started, it is not opened twice;
+    /// if an answer tile was clicked first (Finished), it is not opened at all.
     /// </summary>
     private void TryOpenPlayGuide()
     {
-        if (NewGuideSteps == NewGuideSteps.Started)
+        if (NewGuideSteps == NewGuideSteps.Started || NewGuideSteps == NewGuideSteps.Finished)
             return;
         
         var sortIndex = CurrentLevelData.GetGuideAnswerTiledSortIndex();
