@@ -333,8 +333,8 @@ public class TimeUtils {
     }
 
     /// <summary>
-    /// Counts calendar days, ignoring the time of day. Each whole year in between counts as 365
-    /// days. A firstTime in a later year gives -1.
+    /// Counts calendar days, ignoring the time of day. Each whole year in between counts its own
+    /// days, 366 for a leap year. A firstTime in a later year gives -1.
     /// </summary>
     public static int GetDiffTotalDaysToNow (DateTime firstTime) {
         int diffYear = DateTime.Now.Year - firstTime.Year;
@@ -344,7 +344,7 @@ public class TimeUtils {
             // Days left in firstTime's year (Dec 31's DayOfYear already counts a leap day), plus
             // today's DayOfYear. The last day of one year to the first day of the next gives 1.
             return (new DateTime (firstTime.Year, 12, 31)).DayOfYear - firstTime.DayOfYear +
-                DateTime.Now.DayOfYear + (int)((diffYear - 1) * 365);
+                DateTime.Now.DayOfYear + (new DateTime (DateTime.Now.Year, 1, 1) - new DateTime (firstTime.Year + 1, 1, 1)).Days;
         }
         return -1; //date is unnormal
     }
@@ -404,8 +404,9 @@ public class TimeUtils {
                 return true;
             }
 
-            // 6.98 days is 603072 s, about 29 minutes short of a full week.
-            if (timeNow.Subtract (lastTime).TotalDays >= 6.98) //为了去除业务误差秒数， 比较6.98天
+            // Seven or more calendar days on, the same or a later weekday is in a later week,
+            // whatever the time of day.
+            if (timeNow.Date.Subtract (lastTime.Date).TotalDays >= 7)
             {
                 return true;
             }

@@ -94,6 +94,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void NewWeekAndDayCountGoByCalendarDates()
+        {
+            DateTime now = DateTime.Now;
+            // The same weekday a week ago, in the last second of that day.
+            string lastWeek = now.Date.AddDays(-6).AddSeconds(-1).ToString("s");
+            Assert.True(TimeUtils.CheckIsInNewWeek(ref lastWeek));
+            string today = now.Date.ToString("s");
+            Assert.False(TimeUtils.CheckIsInNewWeek(ref today));
+            // Five years back hold a leap day in the four whole years between.
+            Assert.Equal((now.Date - now.AddYears(-5).Date).Days, TimeUtils.GetDiffTotalDaysToNow(now.AddYears(-5)));
+        }
+
+        [Fact]
         public void ConvertStringToDateTimeReadsEightToFourteenDigits()
         {
             Assert.Equal(new DateTime(2024, 3, 5), TimeUtils.ConvertStringToDateTime("20240305"));
