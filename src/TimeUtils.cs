@@ -31,8 +31,8 @@ public class TimeUtils {
     }
 
     public static double GetTotalMillisecondsSince1970 () {
-        DateTime dateTimeNow = DateTime.Now.ToLocalTime ();
-        TimeSpan totalTime = dateTimeNow.Subtract (DateTime_1970_01_01_08_00_00);
+        DateTime dateTimeNow = DateTime.UtcNow;
+        TimeSpan totalTime = dateTimeNow.Subtract (DateTime_1970_01_01);
         return totalTime.TotalMilliseconds;
     }
 
@@ -50,13 +50,13 @@ public class TimeUtils {
     }
 
     public static double GetTotalSecondsSince1970 () {
-        DateTime dateTimeNow = DateTime.Now.ToLocalTime ();
-        TimeSpan totalTime = dateTimeNow.Subtract (DateTime_1970_01_01_08_00_00);
+        DateTime dateTimeNow = DateTime.UtcNow;
+        TimeSpan totalTime = dateTimeNow.Subtract (DateTime_1970_01_01);
         return totalTime.TotalSeconds;
     }
 
     public static TimeSpan GetTimeSpanSince1970 () {
-        return DateTime.Now.Subtract (DateTime_1970_01_01_08_00_00);
+        return DateTime.UtcNow.Subtract (DateTime_1970_01_01);
     }
 
     public static int GetRemainTime (DateTime endTime) {

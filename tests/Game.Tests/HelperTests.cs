@@ -67,6 +67,7 @@ namespace Game.Tests
                 // Mono reads TZ again once the cached zone is cleared. Berlin is +1 in 1970, +2 in July.
                 SetZone("Europe/Berlin");
                 Assert.Equal("2024-07-01 14:00:00", TimeUtils.FormatDateTime(1719835200));
+                Assert.InRange(TimeUtils.GetTotalSecondsSince1970() - DateTimeOffset.UtcNow.ToUnixTimeSeconds(), -60, 60);
                 // Singapore is +7:30 in 1970 and +8 today.
                 SetZone("Asia/Singapore");
                 Assert.InRange(TimeUtils.GetTotalMillisecondsSince1970UTC() - DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(), -60000, 60000);
