@@ -31,15 +31,15 @@ public class TimeUtils {
     }
 
     public static double GetTotalMillisecondsSince1970 () {
-        DateTime dateTimeNow = DateTime.Now.ToLocalTime ();
-        TimeSpan totalTime = dateTimeNow.Subtract (DateTime_1970_01_01_08_00_00);
+        DateTime dateTimeNow = DateTime.UtcNow;
+        TimeSpan totalTime = dateTimeNow.Subtract (DateTime_1970_01_01);
         return totalTime.TotalMilliseconds;
     }
 
     public static long GetTotalMillisecondsSince1970UTC () {
-        // Both sides are local time, so the zone offset cancels and the count runs from the Unix
-        // epoch.
-        TimeSpan totalTime = DateTime.Now.Subtract (LocalTime_1970_01_01);
+        // Both sides are UTC, so the count runs from the Unix epoch whatever offset the zone had in
+        // 1970 or has today.
+        TimeSpan totalTime = DateTime.UtcNow.Subtract (DateTime_1970_01_01);
         return (long)totalTime.TotalMilliseconds;
     }
 
@@ -50,13 +50,13 @@ public class TimeUtils {
     }
 
     public static double GetTotalSecondsSince1970 () {
-        DateTime dateTimeNow = DateTime.Now.ToLocalTime ();
-        TimeSpan totalTime = dateTimeNow.Subtract (DateTime_1970_01_01_08_00_00);
+        DateTime dateTimeNow = DateTime.UtcNow;
+        TimeSpan totalTime = dateTimeNow.Subtract (DateTime_1970_01_01);
         return totalTime.TotalSeconds;
     }
 
     public static TimeSpan GetTimeSpanSince1970 () {
-        return DateTime.Now.Subtract (DateTime_1970_01_01_08_00_00);
+        return DateTime.UtcNow.Subtract (DateTime_1970_01_01);
     }
 
     public static int GetRemainTime (DateTime endTime) {
@@ -110,12 +110,13 @@ public class TimeUtils {
     }
 
     public static DateTime GetLocalTime (uint timeStamp) {
-        DateTime dtStart = LocalTime_1970_01_01;
+        DateTime dtStart = DateTime_1970_01_01;
         // Appending seven zeros multiplies by 10^7, turning seconds into 100 ns ticks; 1 becomes
         // 10000000 ticks, which is one second.
         long lTime = long.Parse (timeStamp + "0000000");
         TimeSpan toNow = new TimeSpan (lTime);
-        return dtStart.Add (toNow);
+        // The stamp counts from the Unix epoch in UTC; it takes the zone's offset on its own date.
+        return TimeZoneInfo.ConvertTimeFromUtc (dtStart.Add (toNow), TimeZoneInfo.Local);
     }
 
     public static string GetRemainTimeUntilClose (string endTime, out float refreshInterval) {
@@ -332,8 +333,8 @@ public class TimeUtils {
     }
 
     /// <summary>
-    /// Counts calendar days, ignoring the time of day. Each whole year in between counts as 365
-    /// days. A firstTime in a later year gives -1.
+    /// Counts calendar days, ignoring the time of day. Each whole year in between counts its own
+    /// days, 366 for a leap year. A firstTime in a later year gives -1.
     /// </summary>
     public static int GetDiffTotalDaysToNow (DateTime firstTime) {
         int diffYear = DateTime.Now.Year - firstTime.Year;
@@ -343,7 +344,7 @@ public class TimeUtils {
             // Days left in firstTime's year (Dec 31's DayOfYear already counts a leap day), plus
             // today's DayOfYear. The last day of one year to the first day of the next gives 1.
             return (new DateTime (firstTime.Year, 12, 31)).DayOfYear - firstTime.DayOfYear +
-                DateTime.Now.DayOfYear + (int)((diffYear - 1) * 365);
+                DateTime.Now.DayOfYear + (new DateTime (DateTime.Now.Year, 1, 1) - new DateTime (firstTime.Year + 1, 1, 1)).Days;
         }
         return -1; //date is unnormal
     }
@@ -403,8 +404,9 @@ public class TimeUtils {
                 return true;
             }
 
-            // 6.98 days is 603072 s, about 29 minutes short of a full week.
-            if (timeNow.Subtract (lastTime).TotalDays >= 6.98) //为了去除业务误差秒数， 比较6.98天
+            // Seven or more calendar days on, the same or a later weekday is in a later week,
+            // whatever the time of day.
+            if (timeNow.Date.Subtract (lastTime.Date).TotalDays >= 7)
             {
                 return true;
             }
@@ -426,9 +428,8 @@ public class TimeUtils {
     public static bool IsSameDayAboutNow (string str) {
         DateTime time;
         if (DateTime.TryParse (str, out time)) {
-            // Only the day of the month is compared, so the same day number in another month also
-            // matches.
-            return DateTime.Now.Day.Equals (time.Day);
+            // The whole date is compared, so the same day number in another month does not match.
+            return DateTime.Now.Date.Equals (time.Date);
         }
         return false;
     }
@@ -437,7 +438,7 @@ public class TimeUtils {
         DateTime time;
         if (DateTime.TryParse (str, out time)) {
             // Adding the day first lets the last day of a month match the first of the next.
-            return (DateTime.Now.Day).Equals (time.AddDays (1).Day);
+            return (DateTime.Now.Date).Equals (time.AddDays (1).Date);
         }
         return false;
     }
