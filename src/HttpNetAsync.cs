@@ -77,9 +77,10 @@ public class HttpNetAsync : NetHttpBase
                 {
                     if (m_lst.Count > 0)
                     {
-                        int index = m_lst.Count - 1;
-                        string message = m_lst[index];
-                        m_lst.RemoveAt(index);
+                        string message = m_lst[0];
+                        m_lst.RemoveAt(0);
+                        // Posted outside the lock, so SendMessage never waits for an upload.
+                        m_lock.ExitWriteLock();
                         Post(message);
                     }
                 }
@@ -89,8 +90,12 @@ public class HttpNetAsync : NetHttpBase
                 }
                 finally
                 {
-                    m_lock.ExitWriteLock();
-                    Thread.Sleep(10000);
+                    // Wait only when the queue was empty (the lock is still held); else send the next one.
+                    if (m_lock.IsWriteLockHeld)
+                    {
+                        m_lock.ExitWriteLock();
+                        Thread.Sleep(10000);
+                    }
                 }
             }
         }
@@ -133,11 +138,11 @@ public class HttpNetAsync : NetHttpBase
             HttpWebRequest request = asyncResult.AsyncState as HttpWebRequest;
             try
             {
-                HttpWebResponse response = request.EndGetResponse(asyncResult) as HttpWebResponse;
-                OnCheckSchema(response, message);
+                using HttpWebResponse response = request.EndGetResponse(asyncResult) as HttpWebResponse;
                 bool isCheckSchema = response.StatusCode == HttpStatusCode.Forbidden || response.StatusCode == (HttpStatusCode)422;
                 if (isCheckSchema)
                 {
+                    OnCheckSchema(response, message);
                     DebugView.assert($"校验Schema出错：{response.StatusCode} message:{message}");
                 }
                 m_callback.Invoke(response.StatusCode == HttpStatusCode.OK || isCheckSchema);

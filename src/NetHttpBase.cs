@@ -43,6 +43,6 @@ public class NetHttpBase: NetBase
 
     public virtual void SetHeader(string header, string val)
     {
-        m_headers.Add(header, val);
+        m_headers[header] = val;
     }
 }

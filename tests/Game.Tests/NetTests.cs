@@ -55,9 +55,12 @@ namespace Game.Tests
             using (var game = GameSession.Start())
             {
                 string output = game.Invoke(typeof(NetTests), nameof(UploadEvents));
-                Assert.Contains("collector <- POST application/json " + RijndaelMgr.Encrypt128(Events, Key), output);
-                // The schema report, sent before the callback, cannot be reached here, so the callback is told false.
-                Assert.Contains("answered False", output);
+                // Both queued events go out in the order they were queued, and each 200 is called back true.
+                int first = output.IndexOf("collector <- POST application/json " + RijndaelMgr.Encrypt128(Events, Key));
+                Assert.InRange(first, 0, output.IndexOf("collector <- POST application/json " + RijndaelMgr.Encrypt128(Again, Key)));
+                Assert.Contains("answered True", output);
+                Assert.DoesNotContain("answered False", output);
+                Assert.Contains("queued while posting True", output);
                 Assert.Contains("unreachable False", output);
                 Assert.Contains("posting thread ended True", output);
             }
@@ -67,13 +70,27 @@ namespace Game.Tests
         {
             // The schema report's fixed URL goes to a closed port on 127.0.0.1 instead of leaving the machine.
             WebRequest.DefaultWebProxy = new WebProxy(FreeUrl(), true);
-            var called = new CountdownEvent(2);
+            var called = new CountdownEvent(4);
             var net = new HttpNetAsync(Collector(), Key, ok => { Console.WriteLine("answered " + ok); called.Signal(); });
             net.SetContentType("application/json");
             net.SendMessage(Events);
-            var lost = new HttpNetAsync(FreeUrl(), Key, ok => { Console.WriteLine("unreachable " + ok); called.Signal(); });
+            net.SendMessage(Again);
+            HttpNetAsync lost = null;
+            int calls = 0;
+            lost = new HttpNetAsync(FreeUrl(), Key, ok =>
+            {
+                // Called back from the posting thread: another thread can queue a message meanwhile.
+                if (calls++ == 0)
+                {
+                    var queue = new Thread(() => lost.SendMessage(Again));
+                    queue.Start();
+                    Console.WriteLine("queued while posting " + queue.Join(2000));
+                }
+                Console.WriteLine("unreachable " + ok);
+                called.Signal();
+            });
             lost.SendMessage(Events);
-            called.Wait(60000);
+            called.Wait(15000);
             var post = (Thread)typeof(HttpNetAsync).GetField("m_post", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(net);
             net.OnQuit();
             lost.OnQuit();
@@ -94,11 +111,15 @@ namespace Game.Tests
                 Assert.Contains("collector <- POST application/json " + RijndaelMgr.Encrypt128(Events, Key), output);
                 Assert.Contains("sync True", output);
                 Assert.Contains("unreachable False", output);
-                // One request an instance: a second Post on it is refused, as Unity refuses a second send.
-                output += game.Run("wait 0.5");
-                Assert.Contains("Exception: System.InvalidOperationException", output);
-                Assert.DoesNotContain(RijndaelMgr.Encrypt128(Again, Key), output);
-                Assert.DoesNotContain("again ", output);
+                // A second Post on the same instance sends a request of its own.
+                for (int i = 0; i < 300 && !output.Contains("again "); i++)
+                {
+                    Thread.Sleep(20);
+                    output += game.Run("wait 0.1");
+                }
+                Assert.Contains("collector <- POST application/json " + RijndaelMgr.Encrypt128(Again, Key), output);
+                Assert.Contains("again True", output);
+                Assert.DoesNotContain("Exception", output);
             }
         }
 
