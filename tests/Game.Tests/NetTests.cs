@@ -15,7 +15,7 @@ namespace Game.Tests
         private const string Events = "{\"events\":[{\"action\":\"login\"}]}";
         private const string Again = "{\"events\":[{\"action\":\"logout\"}]}";
 
-        private static string FreeUrl()
+        internal static string FreeUrl()
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
@@ -55,9 +55,9 @@ namespace Game.Tests
             using (var game = GameSession.Start())
             {
                 string output = game.Invoke(typeof(NetTests), nameof(UploadEvents));
-                // Both queued events go out in the order they were queued, and each 200 is called back true.
-                int first = output.IndexOf("collector <- POST application/json " + RijndaelMgr.Encrypt128(Events, Key));
-                Assert.InRange(first, 0, output.IndexOf("collector <- POST application/json " + RijndaelMgr.Encrypt128(Again, Key)));
+                // Both queued events go out in one round (their requests may reach the server in either order), each 200 called back true.
+                Assert.Contains("collector <- POST application/json " + RijndaelMgr.Encrypt128(Events, Key), output);
+                Assert.Contains("collector <- POST application/json " + RijndaelMgr.Encrypt128(Again, Key), output);
                 Assert.Contains("answered True", output);
                 Assert.DoesNotContain("answered False", output);
                 Assert.Contains("queued while posting True", output);
@@ -94,7 +94,8 @@ namespace Game.Tests
             var post = (Thread)typeof(HttpNetAsync).GetField("m_post", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(net);
             net.OnQuit();
             lost.OnQuit();
-            Console.WriteLine("posting thread ended " + post.Join(10000));
+            // It ends once the 10-second wait it may have just begun is over.
+            Console.WriteLine("posting thread ended " + post.Join(12000));
         }
 
         [Fact]
