@@ -7,7 +7,7 @@ public class RijndaelMgr
     public static string Encrypt128(string msg, string keys
     , CipherMode mode = CipherMode.CBC, PaddingMode padding = PaddingMode.PKCS7)
     {
-        byte[] bytMsg = System.Text.Encoding.ASCII.GetBytes(msg);
+        byte[] bytMsg = System.Text.Encoding.UTF8.GetBytes(msg);
         byte[] bytKey = System.Text.Encoding.ASCII.GetBytes(keys);
 
         ICryptoTransform desEncrypt = null;
@@ -27,12 +27,12 @@ public class RijndaelMgr
 
     public static byte[] Decrypt(byte[] inputBytes, string keys, byte[] Header, CipherMode mode = CipherMode.CBC, PaddingMode padding = PaddingMode.PKCS7)
     {
-        RijndaelManaged aes = new RijndaelManaged();
+        using RijndaelManaged aes = new RijndaelManaged();
         aes.Key = Encoding.UTF8.GetBytes(keys);
         aes.IV = new byte[16];
         aes.Mode = mode;
         aes.Padding = padding;
-        var decrypt = aes.CreateDecryptor();
+        using var decrypt = aes.CreateDecryptor();
         //返回解密后数据
         var resultBytes = decrypt.TransformFinalBlock(inputBytes, Header.Length, inputBytes.Length - Header.Length);
         decrypt.Dispose();
@@ -46,17 +46,17 @@ public class RijndaelMgr
     /// <param name="keys">密钥。</param>
     public static string Decrypt(string inputStr, string keys, byte[] Header, CipherMode mode = CipherMode.CBC, PaddingMode padding = PaddingMode.PKCS7)
     {
-        RijndaelManaged aes = new RijndaelManaged();
+        using RijndaelManaged aes = new RijndaelManaged();
         aes.Key = Encoding.UTF8.GetBytes(keys);
         aes.IV = new byte[16];
         aes.Mode = mode;
         aes.Padding = padding;
-        var decrypt = aes.CreateDecryptor();
+        using var decrypt = aes.CreateDecryptor();
 
         var inputBytes = Convert.FromBase64String(inputStr);
         //返回解密后数据
         var resultBytes = decrypt.TransformFinalBlock(inputBytes, Header.Length, inputBytes.Length - Header.Length);
         decrypt.Dispose();
-        return Encoding.Default.GetString(resultBytes);
+        return Encoding.UTF8.GetString(resultBytes);
     }
 }

@@ -156,8 +156,8 @@ public class User : Singleton<User> {
     #endregion
 
     public DateTime LoginDate {
-        set { SetString(s_loginDate,value.ToString()); } 
-        get { return DateTime.Parse(GetString(s_loginDate)); }
+        set { SetString(s_loginDate,value.ToString(System.Globalization.CultureInfo.InvariantCulture)); } 
+        get { return DateTime.Parse(GetString(s_loginDate), System.Globalization.CultureInfo.InvariantCulture); }
     }
 
     private float m_CheckInterval = 60f;
@@ -278,7 +278,7 @@ public class User : Singleton<User> {
             UnityEngine.Debug.Log("Download FaceBook Header Fail " + url);
             UnityEngine.Debug.LogException(e);
             #endif
-            callback?.Invoke(true);
+            callback?.Invoke(false);
         }
     }
 
@@ -288,7 +288,7 @@ public class User : Singleton<User> {
             DownloadHandlerTexture downloadHandler = new DownloadHandlerTexture(true);
             request.downloadHandler = downloadHandler;
             yield return request.SendWebRequest();
-            if (!request.isNetworkError) {
+            if (!request.isNetworkError && request.responseCode == 200) {
                 byte[] results = downloadHandler.data;
                 try {
                     //将图片保存至本地

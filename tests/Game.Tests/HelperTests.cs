@@ -24,6 +24,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void LoginDateReadsBackAfterTheCultureChanges()
+        {
+            CultureInfo was = CultureInfo.CurrentCulture;
+            try
+            {
+                var user = new User();
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                user.LoginDate = new DateTime(2026, 12, 13);
+                CultureInfo.CurrentCulture = new CultureInfo("en-US");
+                Assert.Equal(new DateTime(2026, 12, 13), user.LoginDate);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = was;
+            }
+        }
+
+        [Fact]
         public void SignatureIsTimestampAndHmacOfTimestampThenBody()
         {
             foreach (byte[] body in new[] { Encoding.UTF8.GetBytes(Message), null })

@@ -1,5 +1,8 @@
 using System;
+using System.Collections;
 using System.IO;
+using System.Net;
+using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -197,6 +200,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void HeadDownloadAnsweredNotFoundSavesNothingAndCallsBackFalse()
+        {
+            using (var game = Start(out _))
+            {
+                string output = game.Invoke(typeof(TopBarProbe), nameof(TopBarProbe.DownloadMissingHead));
+                for (int i = 0; i < 250 && !output.Contains("downloaded "); i++)
+                {
+                    Thread.Sleep(20);
+                    output += game.Run("wait 0.02");
+                }
+                Assert.Contains("downloaded False, saved False", output);
+            }
+        }
+
+        [Fact]
         public void HeadShowsTheCachedPictureAndKeepsItWhenTheDownloadFails()
         {
             string url = "https://127.0.0.1:1/head-" + Guid.NewGuid() + ".png";
@@ -238,6 +256,26 @@ namespace Game.Tests
     /// <summary>Run inside the game's domain through GameSession.Invoke.</summary>
     public static class TopBarProbe
     {
+        /// <summary>Downloads a head picture from a server on 127.0.0.1 that answers 404.</summary>
+        public static void DownloadMissingHead()
+        {
+            string url = NetTests.FreeUrl();
+            var listener = new HttpListener();
+            listener.Prefixes.Add(url);
+            listener.Start();
+            listener.BeginGetContext(result =>
+            {
+                HttpListenerResponse answer = listener.EndGetContext(result).Response;
+                answer.StatusCode = 404;
+                answer.OutputStream.Write(new byte[] { 110, 111 }, 0, 2);
+                answer.Close();
+            }, null);
+            string path = Path.Combine(Application.persistentDataPath, "head-" + Guid.NewGuid());
+            Action<bool> done = ok => Console.WriteLine("downloaded " + ok + ", saved " + File.Exists(path));
+            MethodInfo download = typeof(User).GetMethod("DownloadHeader", BindingFlags.NonPublic | BindingFlags.Instance);
+            AppFacade.Instance.StartCoroutine((IEnumerator)download.Invoke(User.Instance, new object[] { url, path, done }));
+        }
+
         public static void PrintHighlight()
         {
             foreach (string name in new[] { "CoinParent", "LifeParentRect" })
