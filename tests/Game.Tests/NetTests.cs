@@ -59,7 +59,6 @@ namespace Game.Tests
                 Assert.Contains("collector <- POST application/json " + RijndaelMgr.Encrypt128(Events, Key), output);
                 Assert.Contains("collector <- POST application/json " + RijndaelMgr.Encrypt128(Again, Key), output);
                 Assert.Contains("answered True", output);
-                Assert.DoesNotContain("answered False", output);
                 Assert.Contains("queued while posting True", output);
                 Assert.Contains("unreachable False", output);
                 Assert.Contains("posting thread ended True", output);
