@@ -15,7 +15,7 @@ namespace Game.Tests
         private const string Events = "{\"events\":[{\"action\":\"login\"}]}";
         private const string Again = "{\"events\":[{\"action\":\"logout\"}]}";
 
-        private static string FreeUrl()
+        internal static string FreeUrl()
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
@@ -55,9 +55,11 @@ namespace Game.Tests
             using (var game = GameSession.Start())
             {
                 string output = game.Invoke(typeof(NetTests), nameof(UploadEvents));
+                // Both queued events go out in one round (their requests may reach the server in either order), each 200 called back true.
                 Assert.Contains("collector <- POST application/json " + RijndaelMgr.Encrypt128(Events, Key), output);
-                // The schema report, sent before the callback, cannot be reached here, so the callback is told false.
-                Assert.Contains("answered False", output);
+                Assert.Contains("collector <- POST application/json " + RijndaelMgr.Encrypt128(Again, Key), output);
+                Assert.Contains("answered True", output);
+                Assert.Contains("queued while posting True", output);
                 Assert.Contains("unreachable False", output);
                 Assert.Contains("posting thread ended True", output);
             }
@@ -67,17 +69,32 @@ namespace Game.Tests
         {
             // The schema report's fixed URL goes to a closed port on 127.0.0.1 instead of leaving the machine.
             WebRequest.DefaultWebProxy = new WebProxy(FreeUrl(), true);
-            var called = new CountdownEvent(2);
+            var called = new CountdownEvent(4);
             var net = new HttpNetAsync(Collector(), Key, ok => { Console.WriteLine("answered " + ok); called.Signal(); });
             net.SetContentType("application/json");
             net.SendMessage(Events);
-            var lost = new HttpNetAsync(FreeUrl(), Key, ok => { Console.WriteLine("unreachable " + ok); called.Signal(); });
+            net.SendMessage(Again);
+            HttpNetAsync lost = null;
+            int calls = 0;
+            lost = new HttpNetAsync(FreeUrl(), Key, ok =>
+            {
+                // Called back from the posting thread: another thread can queue a message meanwhile.
+                if (calls++ == 0)
+                {
+                    var queue = new Thread(() => lost.SendMessage(Again));
+                    queue.Start();
+                    Console.WriteLine("queued while posting " + queue.Join(2000));
+                }
+                Console.WriteLine("unreachable " + ok);
+                called.Signal();
+            });
             lost.SendMessage(Events);
-            called.Wait(60000);
+            called.Wait(15000);
             var post = (Thread)typeof(HttpNetAsync).GetField("m_post", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(net);
             net.OnQuit();
             lost.OnQuit();
-            Console.WriteLine("posting thread ended " + post.Join(10000));
+            // It ends once the 10-second wait it may have just begun is over.
+            Console.WriteLine("posting thread ended " + post.Join(12000));
         }
 
         [Fact]
@@ -94,11 +111,15 @@ namespace Game.Tests
                 Assert.Contains("collector <- POST application/json " + RijndaelMgr.Encrypt128(Events, Key), output);
                 Assert.Contains("sync True", output);
                 Assert.Contains("unreachable False", output);
-                // One request an instance: a second Post on it is refused, as Unity refuses a second send.
-                output += game.Run("wait 0.5");
-                Assert.Contains("Exception: System.InvalidOperationException", output);
-                Assert.DoesNotContain(RijndaelMgr.Encrypt128(Again, Key), output);
-                Assert.DoesNotContain("again ", output);
+                // A second Post on the same instance sends a request of its own.
+                for (int i = 0; i < 300 && !output.Contains("again "); i++)
+                {
+                    Thread.Sleep(20);
+                    output += game.Run("wait 0.1");
+                }
+                Assert.Contains("collector <- POST application/json " + RijndaelMgr.Encrypt128(Again, Key), output);
+                Assert.Contains("again True", output);
+                Assert.DoesNotContain("Exception", output);
             }
         }
 
