@@ -656,10 +656,6 @@ public class UICtrlHome : UICtrlBase<UIViewHome, UIProxyHome>
     public override void OnDestroy()
     {
         UnRegisterEvents();
-        for (int i = 0; i < Childs.Count; i++)
-        {
-            Childs[i].OnDestroy();
-        }
         UIManager.Instance.RemoveUI<UICtrlHome>();
         Destroy();
     }
