@@ -10,11 +10,6 @@ public class HttpNetSync : NetHttpBase
     {
     }
 
-    public override void SetHeader(string header, string val)
-    {
-        base.SetHeader(header, val);
-    }
-
     public override void SetContentType(string contentType)
     {
         SetHeader("Content-Type", contentType);

@@ -35,7 +35,6 @@ public class RijndaelMgr
         using var decrypt = aes.CreateDecryptor();
         //返回解密后数据
         var resultBytes = decrypt.TransformFinalBlock(inputBytes, Header.Length, inputBytes.Length - Header.Length);
-        decrypt.Dispose();
         return resultBytes;
     }
 
@@ -56,7 +55,6 @@ public class RijndaelMgr
         var inputBytes = Convert.FromBase64String(inputStr);
         //返回解密后数据
         var resultBytes = decrypt.TransformFinalBlock(inputBytes, Header.Length, inputBytes.Length - Header.Length);
-        decrypt.Dispose();
         return Encoding.UTF8.GetString(resultBytes);
     }
 }

@@ -16,10 +16,6 @@ public class TimeUtils {
     private const uint DAY_PER_MONTH = 30;
     private const uint DAY_PER_WEEK = 7;
 
-    /// <summary>
-    /// Counting from 08:00 local time on this day matches the Unix epoch only in a UTC+8 zone.
-    /// </summary>
-    private static readonly DateTime DateTime_1970_01_01_08_00_00 = new DateTime (1970, 1, 1, 8, 0, 0);
     public static readonly DateTime DateTime_1970_01_01 = new DateTime (1970, 1, 1);
     public static readonly DateTime LocalTime_1970_01_01 = DateTime.MinValue;
 
