@@ -1,98 +1,62 @@
 using UnityEngine;
+using UnityEngine.UI;
+
 /// <summary>
 /// 粒子条颜色
 /// </summary>
 [System.Serializable]
-public class CustomizeBetweenColor
-{
-    /// <summary>
-    /// 最小颜色
-    /// </summary>
-    public Color minColor;
-    /// <summary>
-    /// 最大颜色
-    /// </summary>
-    public Color maxColor;
-}
-
-/// <summary>
-/// 自定义渐变范围
-/// </summary>
-[System.Serializable]
-public class CustomizeBetweenGradient
-{
-    /// <summary>
-    /// 最小渐变
-    /// </summary>
-    public Gradient minColor;
-    /// <summary>
-    /// 最大渐变
-    /// </summary>
-    public Gradient maxColor;
-}
-/// <summary>
-/// 自定义渐变
-/// <summary>
-[System.Serializable]
-public class CustomizeGradient
-{
-    /// <summary>
-    /// Each class wraps a single value, which keeps the fields grouped in the Inspector.
-    /// </summary>
-    public Gradient color;
-}
-/// <summary>
-/// 自定义颜色
-/// </summary>
-[System.Serializable]
-public class CustomizeColor
-{
-    /// <summary>
-    /// 颜色
-    /// </summary>
-    public Color color;
-}
-
-/// <summary>
-/// Only the field matching type is read by UpdateColor; the other fields are ignored.
-/// </summary>
-[System.Serializable]
-public class CustomizeColorArray
+public class CustomParticleColor
 { 
     /// <summary>
-    /// 颜色类型
+    /// 粒子
     /// </summary>
-    public CustomizeColorType type;
-    //粒子颜色
-    public CustomizeBetweenColor color;
+    public ParticleSystem particle;
+    
+    public CustomizeColorBehaviour color;
     /// <summary>
-    /// 随机渐变
+    /// 更新颜色
     /// </summary>
-    public CustomizeBetweenGradient gradient;
-    /// <summary>
-    /// 正常渐变
-    /// </summary>
-    public CustomizeGradient normalGradient;
-    /// <summary>
-    /// 正常颜色
-    /// </summary>
-    public CustomizeColor normalColor;
-}
-/// <summary>
-/// 自定义颜色脚本
-/// </summary>
-public class CustomizeColorBehaviour : MonoBehaviour
-{
-    /// <summary>
-    /// Hidden from the default Inspector, so the list is expected to be filled by other code.
-    /// </summary>
-    [HideInInspector]
-    /// <summary>
-    /// 颜色集合
-    /// </summary>
-    public System.Collections.Generic.List
-    <
-        CustomizeColorArray
-    >
-    colorList;
+    /// <param name="idx">索引</param>
+    public void UpdateColor(int idx)
+    {
+        var coreParticle = particle.main;
+        var colorCore = color.colorList[idx];
+        switch(colorCore.type){
+            //随机颜色
+            case CustomizeColorType.between:
+                coreParticle.startColor = new ParticleSystem.MinMaxGradient()
+                {
+                    mode = ParticleSystemGradientMode.TwoColors,
+                    colorMin = colorCore.color.minColor,
+                    colorMax = colorCore.color.maxColor,
+                };
+                break;
+            //随机渐变
+            case CustomizeColorType.gradient:
+                coreParticle.startColor = new ParticleSystem.MinMaxGradient(){
+                    mode = ParticleSystemGradientMode.TwoGradients,
+                    gradientMin = colorCore.gradient.minColor,
+                    gradientMax = colorCore.gradient.maxColor,
+                };
+                break;
+            //正常渐变
+            case CustomizeColorType.normalGradient:
+                coreParticle.startColor = new ParticleSystem.MinMaxGradient()
+                {
+                    mode = ParticleSystemGradientMode.Gradient,
+                    gradient = colorCore.normalGradient.color
+                };
+                break;
+            //纯色
+            case CustomizeColorType.normalColor:
+                coreParticle.startColor = new ParticleSystem.MinMaxGradient(){
+                    mode = ParticleSystemGradientMode.Color,
+                    color = colorCore.normalColor.color
+                };
+                break;
+            // An unknown type leaves the current start colour unchanged.
+            default:
+                break;
+        }
+    }
 }
