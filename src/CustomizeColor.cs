@@ -32,7 +32,7 @@ public class CustomizeBetweenGradient
 }
 /// <summary>
 /// 自定义渐变
-/// <summary>
+/// </summary>
 [System.Serializable]
 public class CustomizeGradient
 {
@@ -90,9 +90,5 @@ public class CustomizeColorBehaviour : MonoBehaviour
     /// <summary>
     /// 颜色集合
     /// </summary>
-    public System.Collections.Generic.List
-    <
-        CustomizeColorArray
-    >
-    colorList;
+    public System.Collections.Generic.List<CustomizeColorArray> colorList;
 }
