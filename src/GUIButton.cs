@@ -45,7 +45,7 @@ public class GUIButton : Button
         _isCDing = true;
         if (_isPlaySound)
         {
-            AudiosManager.Instance.PlayOneShot(1);
+            AudiosManager.Instance.PlayOneShot(AudioId.Button_Click);
         }
         
         callback?.Invoke(obj);
@@ -71,7 +71,7 @@ public class GUIButton : Button
         _isCDing = true;
         if (_isPlaySound)
         {
-            AudiosManager.Instance.PlayOneShot(1);
+            AudiosManager.Instance.PlayOneShot(AudioId.Button_Click);
         }
         callback?.Invoke(this.gameObject);
     }
