@@ -17,7 +17,7 @@ public class UICtrlComplete : UICtrlBase<UIViewComplete ,UIProxyComplete>
 
         UIProxyTopInfomation proxyTopInfomation = UIManager.Instance.GetProxy<UIProxyTopInfomation>();
         if(proxyTopInfomation != null)
-            proxyTopInfomation.Request<SessionContent>(3, OnReceived);
+            proxyTopInfomation.Request<SessionContent>((int)SessionRoute.RequestLifePos, OnReceived);
 
         SetMask(true);
         RefreshUI(Singleton<LevelManager>.Instance.CurrentUpgradeLevelDeSerialData);
