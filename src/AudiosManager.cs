@@ -177,8 +177,7 @@ public class AudiosManager
     public void OnGameState()
     {
         InitData();
-        int id = m_GamePlayAudio;
-        var audio = GetAudio(id);
+        var audio = GetAudio(m_GamePlayAudio);
         // The clip is reassigned only when it differs, so a running track is not restarted when
         // the state is re-entered.
         if(MusicAudioSource.clip != audio.Clip)
@@ -399,7 +398,7 @@ public class AudiosManager
     {
         if(info.Clip == null)
             return false;
-       if (!(info.Clip).LoadAudioData())
+       if (!info.Clip.LoadAudioData())
             return false;
 
         if (info.Clip.loadState != AudioDataLoadState.Loaded) {
