@@ -116,17 +116,17 @@ public class TiledDataModel
 
     #endregion
 
-    public void InitDataModel(int sortIndex, int guid, string mAnswer, string content,TiledType mTiledType,TiledState state, int mAnswerGroupID = 0)
+    public void InitDataModel(int sortIndex, int guid, string answer, string content,TiledType tiledType,TiledState state, int answerGroupID = 0)
     {
         this.SortIndex = sortIndex;
         this.Guid = guid;
-        this.m_AnswerValue = mAnswer;
+        this.m_AnswerValue = answer;
         this.ContentValue = content;
-        this.m_TiledType = mTiledType;
+        this.m_TiledType = tiledType;
         this.State = state;
 
         this.ContentAnswerGuid = 0;
-        this.m_AnswerGroupID = mAnswerGroupID;
+        this.m_AnswerGroupID = answerGroupID;
         GetRowAndColNumber();
 
     }
