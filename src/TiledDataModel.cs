@@ -191,9 +191,9 @@ public class TiledDataModel
         // The grid is TOP_TILED wide with Guids from 1. Example: Guid 11 gives index 10, Row 1,
         // Col 1. Tray slot 8 at width 7 gives Row 1, Col 1.
         int tiledCount = IsAnswerTiled ? TiledCount.BOTTOM_TILED_ROW : TiledCount.TOP_TILED;
-        int guid = IsAnswerTiled ? this.m_AnswerGroupID : Guid - 1;
-        Col = guid % tiledCount;  //列   一共有多少列
-        Row = guid / tiledCount;  //行
+        int index = IsAnswerTiled ? this.m_AnswerGroupID : Guid - 1;
+        Col = index % tiledCount;  //列   一共有多少列
+        Row = index / tiledCount;  //行
     }
     #endregion
 
