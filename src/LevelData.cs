@@ -371,9 +371,9 @@ public class LevelData
         }
     }
 
-    public bool TryGetQuestionModel(int guid, out TiledDataModel mode)
+    public bool TryGetQuestionModel(int guid, out TiledDataModel model)
     {
-        if (m_QuestionTiledMap.TryGetValue(guid,out mode))
+        if (m_QuestionTiledMap.TryGetValue(guid,out model))
         {
             return true;
         }
