@@ -9,12 +9,12 @@ public class SkinUpgradeButtonSerialClass
     /// The argument order is can-upgrade, skin type, skin level, then whether an ad must be
     /// watched.
     /// </summary>
-    public SkinUpgradeButtonSerialClass(bool up, int ty, int lel,bool ad)
+    public SkinUpgradeButtonSerialClass(bool canUpgrade, int skinType, int skinLevel,bool needWatchAd)
     {
-        can_upgrade = up;
-        upgrade_skin_type = ty;
-        upgrade_skin_level = lel;
-        need_watch_ad = ad;
+        can_upgrade = canUpgrade;
+        upgrade_skin_type = skinType;
+        upgrade_skin_level = skinLevel;
+        need_watch_ad = needWatchAd;
     }
    
 
@@ -26,12 +26,12 @@ public class SkinUpgradeResultSerialClass
     public int upgrade_skin_level;
 
     /// <summary>
-    /// b is the success flag.
+    /// The first argument is the success flag.
     /// </summary>
-    public SkinUpgradeResultSerialClass(bool b, int ty, int lel)
+    public SkinUpgradeResultSerialClass(bool succeeded, int skinType, int skinLevel)
     {
-        success = b;
-        upgrade_skin_type = ty;
-        upgrade_skin_level = lel;
+        success = succeeded;
+        upgrade_skin_type = skinType;
+        upgrade_skin_level = skinLevel;
     }
 }
