@@ -7,10 +7,10 @@ public struct RefreshWithdrawBubbleData
     public string cash_num;
     public string next_cash_diff;
 
-    public RefreshWithdrawBubbleData(bool flag,string ca,string next)
+    public RefreshWithdrawBubbleData(bool flag,string cashNum,string next)
     {
         visible = flag;
-        cash_num = ca;
+        cash_num = cashNum;
         next_cash_diff = next;
     }
 }
