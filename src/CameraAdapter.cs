@@ -18,22 +18,22 @@ public class CameraAdapter : MonoBehaviour
     {
         float screenWidth = Screen.width;
         float screenHeight = Screen.height;
-        float s = MapCamera.orthographicSize;
-        float offsetS = s;
+        float size = MapCamera.orthographicSize;
+        float oriSize = size;
         float screenAspect = screenWidth * 1.0f / screenHeight;
-        if (s * 2 * screenAspect < BaseWidth)
+        if (size * 2 * screenAspect < BaseWidth)
         {
-            // For example, a 1080x2400 screen has an aspect of 0.45, so s = 10.8 / 0.9 = 12.
-            s = BaseWidth / (2 * screenAspect);
-            if (float.IsNaN(s))
+            // For example, a 1080x2400 screen has an aspect of 0.45, so size = 10.8 / 0.9 = 12.
+            size = BaseWidth / (2 * screenAspect);
+            if (float.IsNaN(size))
             {
-                s = 10;
+                size = 10;
                 Debug.LogError("CameraAdapter orthographicSize is NaN");
             }
-            MapCamera.orthographicSize = s;
+            MapCamera.orthographicSize = size;
             // OffsetY holds how much the half-height grew; it stays 0 when no adjustment is
             // needed.
-            OffsetY = s - offsetS;
+            OffsetY = size - oriSize;
         }
     }
 }
