@@ -96,7 +96,7 @@ public class FlyCoin : MonoBehaviour
         for (int i = 0; i < CoinObjs.Length; i++)
         {
             GameObject obj = CoinObjs[i].obj;
-            FlyAnimationBase mFlyAni = obj.GetComponent<FlyAnimationBase>();
+            FlyAnimationBase flyAni = obj.GetComponent<FlyAnimationBase>();
 
             // Each coin waits 0.03 s longer than the one before, so the coins leave one after
             // another.
@@ -109,7 +109,7 @@ public class FlyCoin : MonoBehaviour
                 m_AllFlyTime = m_AllFlyTime + waitFlyTime;
             }
 
-            mFlyAni.InitAnimation(new CollectData()
+            flyAni.InitAnimation(new CollectData()
             {
                 StartPos = obj.transform.position,
                 EndPos = m_FlyEnd,
