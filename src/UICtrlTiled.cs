@@ -229,7 +229,7 @@ public class UICtrlTiled : UICtrlBase<UIViewTiled>
 
         View.RootAnimation.Play("Anim_UICtrlTiled_Wrong");
 
-        AudiosManager.Instance.PlayOneShot(3);
+        AudiosManager.Instance.PlayOneShot(AudioId.Game_Answer_Wrong);
         // The callback runs once the animation has started, not when it ends.
         callback?.Invoke();
     }
