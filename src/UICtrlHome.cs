@@ -219,10 +219,10 @@ public class UICtrlHome : UICtrlBase<UIViewHome, UIProxyHome>
         GameStatusSerialClass gameStatus =  HomeManager.Instance.GameStatusData;
         if (gameStatus == null)
             return;
-        OnRefreshSkin(gameStatus.user_unlock_level, 1);
-        OnRefreshSkin(gameStatus.cash_cow_unlock_level, 2);//刷新树的
-        OnRefreshSkin(gameStatus.house_unlock_level, 3);
-        OnRefreshSkin(gameStatus.car_unlock_level, 4);//刷新坐骑的
+        OnRefreshSkin(gameStatus.user_unlock_level, (int)SkinType.OfficialPosition);
+        OnRefreshSkin(gameStatus.cash_cow_unlock_level, (int)SkinType.Tree);//刷新树的
+        OnRefreshSkin(gameStatus.house_unlock_level, (int)SkinType.House);
+        OnRefreshSkin(gameStatus.car_unlock_level, (int)SkinType.Mount);//刷新坐骑的
     }
 
     public override void RegisterEvents()
@@ -327,22 +327,22 @@ public class UICtrlHome : UICtrlBase<UIViewHome, UIProxyHome>
     {
         Transform skinParent = null;
         Vector3 scale = Vector3.one;
-        if (skinType == 1)
+        if (skinType == (int)SkinType.OfficialPosition)
         {
             skinParent = View.RoleUpEffParent;
             scale = m_UpEffObjScals[0];
         }
-        else if (skinType == 2)
+        else if (skinType == (int)SkinType.Tree)
         {
             skinParent = View.TreeUpEffParent;
             scale = m_UpEffObjScals[1];
         }
-        else if (skinType == 3)
+        else if (skinType == (int)SkinType.House)
         {
             skinParent = View.HouseUpEffParent;
             scale = m_UpEffObjScals[2];
         }
-        else if (skinType == 4)
+        else if (skinType == (int)SkinType.Mount)
         {
             skinParent = View.MountUpEffParent;
             scale = m_UpEffObjScals[3];
@@ -380,7 +380,7 @@ public class UICtrlHome : UICtrlBase<UIViewHome, UIProxyHome>
         string path = "";
         Image image = null;
 
-        if (skinType == 1)
+        if (skinType == (int)SkinType.OfficialPosition)
         {
             path = "Images/RoleSkin/ui_role_";
             image = m_SubView.RoleImg;
@@ -397,17 +397,17 @@ public class UICtrlHome : UICtrlBase<UIViewHome, UIProxyHome>
                 m_SubView.RoleOfficialTxt.text = m_OffcialName[roleIndex];
             }
         }
-        else if (skinType == 2)
+        else if (skinType == (int)SkinType.Tree)
         {
             path = "Images/TreeSkin/ui_tree_";
             image = m_SubView.Tree;
         }
-        else if (skinType == 3)
+        else if (skinType == (int)SkinType.House)
         {
             path = "Images/HouseSkin/ui_house_";
             image = m_SubView.HouseImg;
         }
-        else if (skinType == 4)
+        else if (skinType == (int)SkinType.Mount)
         {
             path = "Images/MountSkin/ui_mount_";
             image = m_SubView.Mount;
