@@ -71,13 +71,13 @@ public class FlyAnimationBase : MonoBehaviour
 
         // The second key holds the start position and scale until WaitFly, so the object stays
         // still while it waits. With WaitFly 0 this key lands on time 0 and replaces the first.
-        float keyTime = (float)m_CollectData.WaitFly;
+        float keyTime = m_CollectData.WaitFly;
         m_tmpCurveX.AddKey(keyTime, transform.position.x);
         m_tmpCurveY.AddKey(keyTime, transform.position.y);
         m_tmpCurveScale.AddKey(keyTime, .9f);
 
         //1.转移时间..
-        keyTime += (float)FlyTime;       
+        keyTime += FlyTime;       
         m_tmpCurveX.AddKey(keyTime, m_CollectData.EndPos.x);
         m_tmpCurveY.AddKey(keyTime, m_CollectData.EndPos.y);
         m_tmpCurveScale.AddKey(keyTime, m_CollectData.EndScale);
