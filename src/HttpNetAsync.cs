@@ -227,8 +227,7 @@ public class HttpNetAsync : NetHttpBase
                 }
             }
         }
-        var actionJArray = new JArray(action);
-        return actionJArray;
+        return new JArray(action);
     }
 
     private JObject OnGetServerResponse(HttpWebResponse res)
