@@ -232,8 +232,8 @@ public class HttpNetAsync : NetHttpBase
 
     private JObject OnGetServerResponse(HttpWebResponse res)
     {
-        using Stream reqStream = res.GetResponseStream();
-        return JsonConvert.DeserializeObject<JObject>(ConvertStreamToString(reqStream));
+        using Stream resStream = res.GetResponseStream();
+        return JsonConvert.DeserializeObject<JObject>(ConvertStreamToString(resStream));
     }
 
     /// <summary>
