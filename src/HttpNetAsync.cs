@@ -158,9 +158,8 @@ public class HttpNetAsync : NetHttpBase
             catch (WebException ex)
             {
                 HttpWebResponse res = ex.Response as HttpWebResponse;
-                bool isResCondition = res != null;
                 HttpStatusCode statusCode = res != null ? res.StatusCode: HttpStatusCode.InternalServerError;
-                if (isResCondition)
+                if (res != null)
                 {
                     OnCheckSchema(res, message);
                 }
