@@ -10,17 +10,17 @@ public class RijndaelMgr
         byte[] bytMsg = System.Text.Encoding.UTF8.GetBytes(msg);
         byte[] bytKey = System.Text.Encoding.ASCII.GetBytes(keys);
 
-        ICryptoTransform desEncrypt = null;
+        ICryptoTransform encryptor = null;
         using (RijndaelManaged aes = new RijndaelManaged())
         {
             aes.Mode = mode;
             aes.Padding = padding;
             aes.KeySize = 128;
-            desEncrypt = aes.CreateEncryptor(bytKey, new byte[16]);
+            encryptor = aes.CreateEncryptor(bytKey, new byte[16]);
         }
 
-        byte[] encrypted_byte = desEncrypt.TransformFinalBlock(bytMsg, 0, bytMsg.Length);
-        desEncrypt.Dispose();
+        byte[] encrypted_byte = encryptor.TransformFinalBlock(bytMsg, 0, bytMsg.Length);
+        encryptor.Dispose();
 
         return Convert.ToBase64String(encrypted_byte);
     }
