@@ -34,8 +34,7 @@ public class RijndaelMgr
         aes.Padding = padding;
         using var decrypt = aes.CreateDecryptor();
         //返回解密后数据
-        var resultBytes = decrypt.TransformFinalBlock(inputBytes, Header.Length, inputBytes.Length - Header.Length);
-        return resultBytes;
+        return decrypt.TransformFinalBlock(inputBytes, Header.Length, inputBytes.Length - Header.Length);
     }
 
     /// <summary>
