@@ -47,11 +47,11 @@ public class UICtrlSavingPot : UICtrlBase<UIViewSavingPot, UIProxySavingPot>
         m_isDelayShow = m_uiData.IsDelayShow;
         View.MainRoot_Trans.gameObject.SetActive(!m_isDelayShow);
         View.IconRoot.transform.position = m_uiData.Pos;
-        var temp = Camera.main.WorldToScreenPoint(View.IconRoot.transform.position);
+        var screenPos = Camera.main.WorldToScreenPoint(View.IconRoot.transform.position);
         // WorldToScreenPoint measures y up from the bottom of the screen, so the y sent to the
         // host is flipped to count down from the top. For example, a height of 1920 and y 1800
         // gives 120.
-        AndroidManager.SetIngotsIconPosition((int)temp.x, (int)(Screen.height - temp.y));
+        AndroidManager.SetIngotsIconPosition((int)screenPos.x, (int)(Screen.height - screenPos.y));
         m_Timer = 0;
     }
 
