@@ -320,20 +320,20 @@ public class UICtrlGame : UICtrlBase<UIViewGame, UIProxyGame>
 
     private void ProgressValue()
     {
-        int dataval = HomeManager.Instance.GameStatusData.luck_bag_interval_level;
+        int interval = HomeManager.Instance.GameStatusData.luck_bag_interval_level;
         // A zero interval would divide by zero, so it falls back to 2.
-        if (dataval == 0)
+        if (interval == 0)
         {
-            dataval = 2;
+            interval = 2;
         }
 
-        float progressx = (0.8f / dataval) * m_OriginSizeX;
+        float levelShare = (0.8f / interval) * m_OriginSizeX;
         // Progress starts at a 10% offset and each level in the cycle adds an 80%/interval share;
         // e.g. interval 2, width 400, MaxLevel 4: share 160, start 160*1+40 = 200.
-        m_CurrentProgress = progressx * ((User.Instance.MaxLevel - 1) % dataval) + (0.1f * m_OriginSizeX);
+        m_CurrentProgress = levelShare * ((User.Instance.MaxLevel - 1) % interval) + (0.1f * m_OriginSizeX);
         // One full set of question tiles fills exactly one level's share; each arriving packet
         // adds share/QuestionTiledCount.
-        m_SinglePacketValue = progressx / LevelManager.Instance.QuestionTiledCount;
+        m_SinglePacketValue = levelShare / LevelManager.Instance.QuestionTiledCount;
     }
 
     private void ResetRedPacketCollectProgress()
