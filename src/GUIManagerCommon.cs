@@ -58,14 +58,14 @@ public class GUIManagerCommon {
 			return UIManager.Instance.SafeState;
 		}}
 	
-	public void ChangeUIList(IUICommonCtrlBase tmpctrl)
+	public void ChangeUIList(IUICommonCtrlBase ctrl)
     {
-        if (m_uiLst.Contains(tmpctrl))
+        if (m_uiLst.Contains(ctrl))
         {
-            m_uiLst.Remove(tmpctrl);
+            m_uiLst.Remove(ctrl);
             // Moves a listed controller to the end so it gets back presses first; controllers not
             // in the list are ignored.
-            m_uiLst.Add(tmpctrl);
+            m_uiLst.Add(ctrl);
         }
     }
 }
