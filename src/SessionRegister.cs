@@ -16,9 +16,8 @@ public class SessionRegisterBase{
 
     public void Register<T>(int sessionId) where T : SessionContent,new()
     {
-        T ins = new T();
         // Dictionary.Add throws if this sessionId is already registered.
-        m_dics.Add(sessionId, ins);
+        m_dics.Add(sessionId, new T());
     }
 
     public T Get<T>(int sessionId) where T : SessionContent
