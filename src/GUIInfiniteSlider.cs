@@ -269,10 +269,10 @@ public class GUIInfiniteSlider : MonoBehaviour
         var isVer = Scroller.vertical;
         var item = Items[0].GetSelfRect();
         // Number of whole rows that fit in the view.
-        var num = isVer ? (int) (ViewRect.rect.height / item.rect.height) : (int)(ViewRect.rect.width / item.rect.width);
+        var visibleRows = isVer ? (int) (ViewRect.rect.height / item.rect.height) : (int)(ViewRect.rect.width / item.rect.width);
         // Too near the end to start a full view at index, so content is pinned to show the last
         // rows.
-        if (m_dataMaxCount - 1 - index < num)
+        if (m_dataMaxCount - 1 - index < visibleRows)
         {
             m_lastChangeContentPos = m_maxContentSize - (isVer ? Items.Count * item.rect.height + EachOffset * (Items.Count - 1) :
                                          Items.Count * item.rect.width + EachOffset * (Items.Count - 1));
