@@ -17,9 +17,9 @@ public struct CashRedPacketData
     public bool enabled;
     public float total;
 
-    public CashRedPacketData(bool en,float to)
+    public CashRedPacketData(bool enabled,float total)
     {
-        enabled = en;
-        total = to;
+        this.enabled = enabled;
+        this.total = total;
     }
 }

@@ -5,8 +5,8 @@ public struct UserLevelData
 {
     public int level;
 
-    public UserLevelData(int le)
+    public UserLevelData(int level)
     {
-        level = le;
+        this.level = level;
     }
 };
