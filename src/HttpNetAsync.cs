@@ -209,7 +209,7 @@ public class HttpNetAsync : NetHttpBase
     private JArray OnGetRequestEventList(string message)
     {
         // 上传的事件
-        var action = new List<string>();
+        var actions = new List<string>();
         JObject requestObject = JsonConvert.DeserializeObject<JObject>(message);
         if (requestObject != null)
         {
@@ -221,12 +221,12 @@ public class HttpNetAsync : NetHttpBase
                     JToken actionToken = req["action"];
                     if (actionToken != null)
                     {
-                        action.Add(actionToken.ToString());
+                        actions.Add(actionToken.ToString());
                     }
                 }
             }
         }
-        return new JArray(action);
+        return new JArray(actions);
     }
 
     private JObject OnGetServerResponse(HttpWebResponse res)
