@@ -158,9 +158,8 @@ public class HttpNetAsync : NetHttpBase
             catch (WebException ex)
             {
                 HttpWebResponse res = ex.Response as HttpWebResponse;
-                bool isResCondition = res != null;
                 HttpStatusCode statusCode = res != null ? res.StatusCode: HttpStatusCode.InternalServerError;
-                if (isResCondition)
+                if (res != null)
                 {
                     OnCheckSchema(res, message);
                 }
@@ -210,7 +209,7 @@ public class HttpNetAsync : NetHttpBase
     private JArray OnGetRequestEventList(string message)
     {
         // 上传的事件
-        var action = new List<string>();
+        var actions = new List<string>();
         JObject requestObject = JsonConvert.DeserializeObject<JObject>(message);
         if (requestObject != null)
         {
@@ -222,19 +221,18 @@ public class HttpNetAsync : NetHttpBase
                     JToken actionToken = req["action"];
                     if (actionToken != null)
                     {
-                        action.Add(actionToken.ToString());
+                        actions.Add(actionToken.ToString());
                     }
                 }
             }
         }
-        var actionJArray = new JArray(action);
-        return actionJArray;
+        return new JArray(actions);
     }
 
     private JObject OnGetServerResponse(HttpWebResponse res)
     {
-        using Stream reqStream = res.GetResponseStream();
-        return JsonConvert.DeserializeObject<JObject>(ConvertStreamToString(reqStream));
+        using Stream resStream = res.GetResponseStream();
+        return JsonConvert.DeserializeObject<JObject>(ConvertStreamToString(resStream));
     }
 
     /// <summary>
