@@ -190,24 +190,24 @@ public class HomeManager
         switch (session)
         {
             case SessionRoute.RequestCoinPos:
-                SessionLifeCoinPos _session = (SessionLifeCoinPos)content;
-                if (_session != null)
+                SessionLifeCoinPos coinPosSession = (SessionLifeCoinPos)content;
+                if (coinPosSession != null)
                 {
-                    m_TargetPos = _session.CoinPos;
+                    m_TargetPos = coinPosSession.CoinPos;
                 }
                 break;
             case SessionRoute.RequestCashPos:
-                SessionLifeCoinPos _session1 = (SessionLifeCoinPos)content;
-                if (_session1 != null)
+                SessionLifeCoinPos cashPosSession = (SessionLifeCoinPos)content;
+                if (cashPosSession != null)
                 {
-                    m_TargetPos = _session1.CashPos;
+                    m_TargetPos = cashPosSession.CashPos;
                 }
                 break;
             case SessionRoute.RequestSavingPotPos:
-                SessionSavingPotPos output = (SessionSavingPotPos)content;
-                if (output != null)
+                SessionSavingPotPos savingPotPosSession = (SessionSavingPotPos)content;
+                if (savingPotPosSession != null)
                 {
-                    m_TargetPos = output.Pos;
+                    m_TargetPos = savingPotPosSession.Pos;
                 }
                 break;
         }
