@@ -126,15 +126,15 @@ public class HomeManager
                 coins = Utils.GetRightFormatValueStr(data.value / GameStatusData.ingot_ratio) + "元";
         }
         //打开图片动画队列
-        UICommonCoinGet _data = UIManager.Instance.GetUIData<UIProxyCommonCoinGet, UICommonCoinGet>();
-        _data.Coins = coins;
+        UICommonCoinGet coinGetData = UIManager.Instance.GetUIData<UIProxyCommonCoinGet, UICommonCoinGet>();
+        coinGetData.Coins = coins;
         // Vector3 is a value type, so later target changes do not move an animation that is
         // already open.
-        _data.TargetPos = m_TargetPos;
-        _data.OnFlyEndCallBack = OnFlyEndCallBack;
-        _data.ShowAnimType = (ShowAnimType)data.type;
-        _data.OnAllAnimEndCallBack = OnAllAnimEndCallBack;
-        UIManager.Instance.OpenUI<UICtrlCommonCoinGet>(_data, UIPopDefinitionEnum.UNDEFINED);
+        coinGetData.TargetPos = m_TargetPos;
+        coinGetData.OnFlyEndCallBack = OnFlyEndCallBack;
+        coinGetData.ShowAnimType = (ShowAnimType)data.type;
+        coinGetData.OnAllAnimEndCallBack = OnAllAnimEndCallBack;
+        UIManager.Instance.OpenUI<UICtrlCommonCoinGet>(coinGetData, UIPopDefinitionEnum.UNDEFINED);
     }
     void LoadTipPop(Vector3 pos, string val)
     {
