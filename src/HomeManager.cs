@@ -373,7 +373,7 @@ public class HomeManager
             }
             if(m_ShakeCoinTreeData.count_down_second > 0)
             {
-                if(m_ShakeCoinTreeTimer >= 1f)
+                if(m_ShakeCoinTreeTimer >= INTERVAL_TIME)
                 {
                     m_ShakeCoinTreeData.count_down_second--;
                     m_ShakeCoinTreeTimer = 0f;
