@@ -172,9 +172,9 @@ public class User : Singleton<User> {
     }
 
     public void CheckNewDay() {
-        DateTime serverTimer = DateTime.Now;
-        if ((serverTimer.Subtract(LoginDate).TotalHours >= 24)) {
-            LoginDate = serverTimer.Date;
+        DateTime now = DateTime.Now;
+        if ((now.Subtract(LoginDate).TotalHours >= 24)) {
+            LoginDate = now.Date;
             OnNewDay();
         }
     }
