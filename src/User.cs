@@ -241,16 +241,16 @@ public class User : Singleton<User> {
             Utils.StrBuilder.Append(filePath);
             var path = Utils.StrBuilder.ToString();
             using (UnityWebRequest uwr = UnityWebRequest.Get(path)) {
-                DownloadHandlerTexture textD = new DownloadHandlerTexture();
-                uwr.downloadHandler = textD;
+                DownloadHandlerTexture textureHandler = new DownloadHandlerTexture();
+                uwr.downloadHandler = textureHandler;
                 yield return uwr.SendWebRequest();
                 while (uwr.isDone == false)
                     yield return null;
                 if (!uwr.isNetworkError) {
-                    var sp = Sprite.Create(textD.texture, new Rect(0, 0, textD.texture.width, textD.texture.height), new Vector2(0.5f, 0.5f));
+                    var sprite = Sprite.Create(textureHandler.texture, new Rect(0, 0, textureHandler.texture.width, textureHandler.texture.height), new Vector2(0.5f, 0.5f));
                     if (!m_headerCacheMap.ContainsKey(url))
-                        m_headerCacheMap.Add(url, sp);
-                    callBack?.Invoke(sp);
+                        m_headerCacheMap.Add(url, sprite);
+                    callBack?.Invoke(sprite);
                     yield break;
                 }
             }
