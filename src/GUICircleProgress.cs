@@ -117,7 +117,7 @@ public class GUICircleProgress : MonoBehaviour
     private CircleProgressState      m_mainState;
     private GUICircleProgressStruct  m_data;
     private Image                    m_mainImage;
-    private float                    m_singleOne;
+    private float                    m_fillSpan;
     private bool                     m_clockWise = true;
     
     public void ProgressShow(GUICircleProgressStruct data)
@@ -134,7 +134,7 @@ public class GUICircleProgress : MonoBehaviour
         // Progress 1 maps to a fill of Destination minus Origin, so it is assumed that
         // Destination_FillAmont is greater than Origin_FillAmont. With 0.1 and 0.9 the span is
         // 0.8, and 50% progress gives a fill of 0.4.
-        m_singleOne = Destination_FillAmont - Origin_FillAmont;
+        m_fillSpan = Destination_FillAmont - Origin_FillAmont;
         m_clockWise = m_mainImage.fillClockwise;
         m_data = data;
         if (!m_data.HasProgress)
@@ -167,12 +167,12 @@ public class GUICircleProgress : MonoBehaviour
             // A linear step adds (target minus start) / LinearTotalTime for each second of fixed
             // time. A LinearTotalTime of zero gives an infinite step.
             percent = (m_data.TarValue - m_data.OriValue) / m_data.LinearTotalTime * Time.fixedDeltaTime;
-            float count = m_mainImage.fillAmount / m_singleOne;
+            float count = m_mainImage.fillAmount / m_fillSpan;
             SetAmont(percent + count);
         }
         else
         {
-            float count = m_mainImage.fillAmount / m_singleOne;
+            float count = m_mainImage.fillAmount / m_fillSpan;
             // The non-linear mode eases out: each step covers a share of the remaining gap set by
             // ChangeSpeed.
             count = Mathf.Lerp(count, m_data.TarValue, Time.fixedDeltaTime * ChangeSpeed);
@@ -186,7 +186,7 @@ public class GUICircleProgress : MonoBehaviour
             // next few frames.
             foreach (KeyValuePair<float, Action> item in m_data.ProgressDoing)
             {
-                if (m_mainImage.fillAmount/ m_singleOne >= item.Key && item.Value != null)
+                if (m_mainImage.fillAmount/ m_fillSpan >= item.Key && item.Value != null)
                 {
                     item.Value();
                     m_data.ProgressDoing[item.Key] = null;
@@ -196,7 +196,7 @@ public class GUICircleProgress : MonoBehaviour
         }
         // Within 0.01 the value snaps to the target, fires EndAction and stops. A linear step
         // larger than 0.02 can overshoot past that window and never stop.
-        if (Mathf.Abs(m_mainImage.fillAmount / m_singleOne - m_data.TarValue) <= 0.01f)
+        if (Mathf.Abs(m_mainImage.fillAmount / m_fillSpan - m_data.TarValue) <= 0.01f)
         {
             SetAmont(m_data.TarValue);
             if (m_data.EndAction != null)
@@ -209,7 +209,7 @@ public class GUICircleProgress : MonoBehaviour
 
     private void SetAmont(float percent)
     {
-        float f = percent * m_singleOne;
+        float f = percent * m_fillSpan;
         // Progress zero hides the head. Past Destination the fill is forced to full and the head
         // is hidden too.
         if (f == 0)
