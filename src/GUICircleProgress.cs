@@ -209,17 +209,17 @@ public class GUICircleProgress : MonoBehaviour
 
     private void SetAmont(float percent)
     {
-        float f = percent * m_fillSpan;
+        float fill = percent * m_fillSpan;
         // Progress zero hides the head. Past Destination the fill is forced to full and the head
         // is hidden too.
-        if (f == 0)
+        if (fill == 0)
         {
             m_mainImage.fillAmount = 0;
             Head_rect.gameObject.SetActive(false);
         }
-        else if (f <= Origin_FillAmont)
+        else if (fill <= Origin_FillAmont)
         {
-            m_mainImage.fillAmount  = f;
+            m_mainImage.fillAmount  = fill;
             Head_rect.eulerAngles   = m_clockWise? new Vector3(0, 0, Origin_Head_ZRotateValue) : new Vector3(0, 180, Origin_Head_ZRotateValue);
             if (!Head_rect.gameObject.activeSelf)
             {
@@ -227,14 +227,14 @@ public class GUICircleProgress : MonoBehaviour
             }
 
         }
-        else if (f >= Destination_FillAmont)
+        else if (fill >= Destination_FillAmont)
         {
             m_mainImage.fillAmount = 1;
             Head_rect.gameObject.SetActive(false);
         }
         else
         {
-            m_mainImage.fillAmount = f;
+            m_mainImage.fillAmount = fill;
             float differenceValue = Destination_Head_ZRotateValue - Origin_Head_ZRotateValue;
             // The head rotation is interpolated by progress, and a Y rotation of 180 mirrors it
             // for counter-clockwise fills.
