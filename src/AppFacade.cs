@@ -117,8 +117,7 @@ public class AppFacade : Singleton<AppFacade>
         Vector3 pos = Camera.main.WorldToScreenPoint(m_CoinPos);
         // Unity screen Y starts at the bottom. The host gets Y measured from the top, so it is
         // flipped against Screen.height.
-        float Y = (Screen.height - pos.y);
-        AndroidManager.OnSetCoinIconPositiony((int)pos.x, (int)Y);
+        AndroidManager.OnSetCoinIconPositiony((int)pos.x, (int)(Screen.height - pos.y));
 
 
         UIManager.Instance.OpenUI<UICtrlMask>();
