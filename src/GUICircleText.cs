@@ -48,12 +48,12 @@ public class GUICircleText : BaseMeshEffect
             // Arc position follows x: distance along the baseline becomes angle in radians. With
             // Radius 100 and SpaceCoff 1, x = 50 gives pi/2 - 0.5.
             var rad  = (Mathf.PI / 2) - (pos.x * SpaceCoff / Radius);
-            var pos1 = new Vector3(Mathf.Cos(rad), Mathf.Sin(rad), 0) * Radius;
-            var rot3 = Quaternion.Euler(0, 0, rad * 180f / Mathf.PI - 90);
-            var mtxR = Matrix4x4.TRS(Vector3.zero, rot3, Vector3.one);
+            var arcPos = new Vector3(Mathf.Cos(rad), Mathf.Sin(rad), 0) * Radius;
+            var rotation = Quaternion.Euler(0, 0, rad * 180f / Mathf.PI - 90);
+            var mtxR = Matrix4x4.TRS(Vector3.zero, rotation, Vector3.one);
             // Applied right to left: move the glyph to the origin, rotate it tangent to the
             // circle, then place it on the circle.
-            var mtx  = Matrix4x4.TRS(pos1, Quaternion.identity, Vector3.one) * mtxR * mtxT;
+            var mtx  = Matrix4x4.TRS(arcPos, Quaternion.identity, Vector3.one) * mtxR * mtxT;
 
             vertex_Ori.position  = mtx.MultiplyPoint(vertex_Ori.position);
             vertex_Ori1.position = mtx.MultiplyPoint(vertex_Ori1.position);
