@@ -9,9 +9,9 @@ public class LevelConfigTable {
     /// </summary>
     public LevelConfigData Lookup(int id)
     {
-        LevelConfigData temp = null;
-        m_list.TryGetValue(id, out temp);
-        return temp;
+        LevelConfigData config = null;
+        m_list.TryGetValue(id, out config);
+        return config;
     }
 
     /// <summary>
@@ -24,7 +24,7 @@ public class LevelConfigTable {
 
     private Dictionary<int, LevelConfigData> ReadData(byte[] bytes)
     {
-        Dictionary<int, LevelConfigData> temp = new Dictionary<int, LevelConfigData>();
+        Dictionary<int, LevelConfigData> table = new Dictionary<int, LevelConfigData>();
         using (BinaryHelper helper = new BinaryHelper(bytes))
         {
             // The record count leads the data. A count of zero gives an empty table.
@@ -34,9 +34,9 @@ public class LevelConfigTable {
                 LevelConfigData setting = new LevelConfigData();
                 setting.Load(helper);
                 // Add throws on a duplicate level number, which aborts the whole load.
-                temp.Add(setting.Level, setting);
+                table.Add(setting.Level, setting);
             }
         }
-        return temp;
+        return table;
     }
 }
