@@ -28,9 +28,9 @@ public class GameStatusSerialClass
     /// life sets current_power, nextRemindsed sets power_up_last_time, and the skin levels set the
     /// unlock levels.
     /// </summary>
-    public GameStatusSerialClass(string u,string url, int coin, int rmb, int ingost, int passlevel, int life, int maxlife, long nextRemindsed, long lifeInterval,  int roleskinlevel, int treeskin, int houseskin, int mountskin, bool bagSwit, int bagLevel, int futurelevel, int futureType, int futureSkinLevel)
+    public GameStatusSerialClass(string userName,string url, int coin, int rmb, int ingost, int passlevel, int life, int maxlife, long nextRemindsed, long lifeInterval,  int roleskinlevel, int treeskin, int houseskin, int mountskin, bool bagSwit, int bagLevel, int futurelevel, int futureType, int futureSkinLevel)
     {
-        user_name = u;
+        user_name = userName;
         head_img_url = url;
         current_coin_value = coin;
         cash_ratio = rmb;
