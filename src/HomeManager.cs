@@ -126,15 +126,15 @@ public class HomeManager
                 coins = Utils.GetRightFormatValueStr(data.value / GameStatusData.ingot_ratio) + "元";
         }
         //打开图片动画队列
-        UICommonCoinGet _data = UIManager.Instance.GetUIData<UIProxyCommonCoinGet, UICommonCoinGet>();
-        _data.Coins = coins;
+        UICommonCoinGet coinGetData = UIManager.Instance.GetUIData<UIProxyCommonCoinGet, UICommonCoinGet>();
+        coinGetData.Coins = coins;
         // Vector3 is a value type, so later target changes do not move an animation that is
         // already open.
-        _data.TargetPos = m_TargetPos;
-        _data.OnFlyEndCallBack = OnFlyEndCallBack;
-        _data.ShowAnimType = (ShowAnimType)data.type;
-        _data.OnAllAnimEndCallBack = OnAllAnimEndCallBack;
-        UIManager.Instance.OpenUI<UICtrlCommonCoinGet>(_data, UIPopDefinitionEnum.UNDEFINED);
+        coinGetData.TargetPos = m_TargetPos;
+        coinGetData.OnFlyEndCallBack = OnFlyEndCallBack;
+        coinGetData.ShowAnimType = (ShowAnimType)data.type;
+        coinGetData.OnAllAnimEndCallBack = OnAllAnimEndCallBack;
+        UIManager.Instance.OpenUI<UICtrlCommonCoinGet>(coinGetData, UIPopDefinitionEnum.UNDEFINED);
     }
     void LoadTipPop(Vector3 pos, string val)
     {
@@ -190,24 +190,24 @@ public class HomeManager
         switch (session)
         {
             case SessionRoute.RequestCoinPos:
-                SessionLifeCoinPos _session = (SessionLifeCoinPos)content;
-                if (_session != null)
+                SessionLifeCoinPos coinPosSession = (SessionLifeCoinPos)content;
+                if (coinPosSession != null)
                 {
-                    m_TargetPos = _session.CoinPos;
+                    m_TargetPos = coinPosSession.CoinPos;
                 }
                 break;
             case SessionRoute.RequestCashPos:
-                SessionLifeCoinPos _session1 = (SessionLifeCoinPos)content;
-                if (_session1 != null)
+                SessionLifeCoinPos cashPosSession = (SessionLifeCoinPos)content;
+                if (cashPosSession != null)
                 {
-                    m_TargetPos = _session1.CashPos;
+                    m_TargetPos = cashPosSession.CashPos;
                 }
                 break;
             case SessionRoute.RequestSavingPotPos:
-                SessionSavingPotPos output = (SessionSavingPotPos)content;
-                if (output != null)
+                SessionSavingPotPos savingPotPosSession = (SessionSavingPotPos)content;
+                if (savingPotPosSession != null)
                 {
-                    m_TargetPos = output.Pos;
+                    m_TargetPos = savingPotPosSession.Pos;
                 }
                 break;
         }
@@ -373,7 +373,7 @@ public class HomeManager
             }
             if(m_ShakeCoinTreeData.count_down_second > 0)
             {
-                if(m_ShakeCoinTreeTimer >= 1f)
+                if(m_ShakeCoinTreeTimer >= INTERVAL_TIME)
                 {
                     m_ShakeCoinTreeData.count_down_second--;
                     m_ShakeCoinTreeTimer = 0f;
