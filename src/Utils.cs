@@ -89,17 +89,17 @@ public class Utils
         // gives "100:00".
         long m = val / SECOND_PRE_MINUTE;
         long s = val % SECOND_PRE_MINUTE;
-        string add1 = string.Empty;
+        string minutePad = string.Empty;
         if (m < TEN_VALUE)
         {
-            add1 = "0";
+            minutePad = "0";
         }
-        string add2 = string.Empty;
+        string secondPad = string.Empty;
         if (s < TEN_VALUE)
         {
-            add2 = "0";
+            secondPad = "0";
         }
-        return add1 + m + ":" + add2 + s;
+        return minutePad + m + ":" + secondPad + s;
     }
     private static string GetMinuteSecondFormat(int val)
     {
