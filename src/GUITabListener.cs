@@ -63,11 +63,11 @@ public class GUITabListener : EventTrigger
         m_speed = speed;
     }
 
-    public void Init(Vector2 v2)
+    public void Init(Vector2 size)
     {
-        GetLayoutElement.preferredWidth = v2.x;
-        GetLayoutElement.preferredHeight = v2.y;
+        GetLayoutElement.preferredWidth = size.x;
+        GetLayoutElement.preferredHeight = size.y;
         // Current and target equal, so no animation starts from this size.
-        m_targetSize = m_currentSize = v2;
+        m_targetSize = m_currentSize = size;
     }
 }
