@@ -85,8 +85,7 @@ public class Launch : MonoBehaviour {
             
             yield return ie.Current;
         }
-        SpriteAtlas obj = loadData.retObj as SpriteAtlas;
         // If the load gave no SpriteAtlas, the callback still runs, with null.
-        callback(obj);
+        callback(loadData.retObj as SpriteAtlas);
     }
 }
