@@ -94,7 +94,7 @@ public class TimeUtils {
         string result;
         if (hours > 0) {
             var minutes = Mathf.FloorToInt ((timeSec - hours * Hour2Second) / Minute2Second);
-            var second = Mathf.FloorToInt (timeSec - hours * Hour2Second - minutes * 60);
+            var second = Mathf.FloorToInt (timeSec - hours * Hour2Second - minutes * Minute2Second);
             result = string.Format ("{0}时{1}分{2}秒", hours, minutes, second);
         } else {
             var minutes = Mathf.FloorToInt (timeSec / 60f);
@@ -217,14 +217,14 @@ public class TimeUtils {
         int hours = Mathf.FloorToInt ((float)(totalSecods / Hour2Second));
         // For example 3725 gives "01:02:05"; under an hour the hours are left out by GetTimeStr.
         int minutes = Mathf.FloorToInt ((float)((totalSecods - (hours * Hour2Second)) / Minute2Second));
-        int seconds = Mathf.FloorToInt ((float)(totalSecods - (hours * Hour2Second) - (minutes * 60)));
+        int seconds = Mathf.FloorToInt ((float)(totalSecods - (hours * Hour2Second) - (minutes * Minute2Second)));
         return GetTimeStr (hours, minutes, seconds);
     }
 
     public static string GetCountDownStrAs_MS (double totalSecods) {
         // Minutes are not capped at 59, so 3725 gives "62:05".
         int minutes = Mathf.FloorToInt ((float)(totalSecods / Minute2Second));
-        int seconds = Mathf.FloorToInt ((float)(totalSecods - (minutes * 60)));
+        int seconds = Mathf.FloorToInt ((float)(totalSecods - (minutes * Minute2Second)));
         return GetTimeStr (0, minutes, seconds);
     }
     static int m_day;
@@ -261,7 +261,7 @@ public class TimeUtils {
         // m_day is always 0 here, so the day terms subtract nothing.
         m_hour = Mathf.FloorToInt ((float)((totalSeconds - (m_day * Day2Second)) / Hour2Second));
         m_minutes = Mathf.FloorToInt ((float)(totalSeconds - (m_day * Day2Second) - (m_hour * Hour2Second)) / 60f);
-        m_seconds = Mathf.FloorToInt ((float)(totalSeconds - (m_day * Day2Second) - (m_hour * Hour2Second) - (m_minutes * 60)));
+        m_seconds = Mathf.FloorToInt ((float)(totalSeconds - (m_day * Day2Second) - (m_hour * Hour2Second) - (m_minutes * Minute2Second)));
 
         return GetTimeStr (m_hour, m_minutes, m_seconds);
     }
@@ -297,9 +297,9 @@ public class TimeUtils {
     /// </summary>
     public static string GetDayAndHourAndMinuteStr (int minutes) {
         Utils.StrBuilder.Clear ();
-        var day = minutes / (Day2Hour * 60);
-        var hour = (minutes - day * Day2Hour * 60) / 60;
-        var minute = minutes - day * Day2Hour * 60 - hour * 60;
+        var day = minutes / (Day2Hour * Hour2Minute);
+        var hour = (minutes - day * Day2Hour * Hour2Minute) / Hour2Minute;
+        var minute = minutes - day * Day2Hour * Hour2Minute - hour * Hour2Minute;
 
         if (day != 0) {
             Utils.StrBuilder.Append (day.ToString ());
@@ -452,8 +452,8 @@ public class TimeUtils {
     /// </summary>
     public static string GetTimeStringWithHourFormat (float time) {
         int nHour = (int)time / TimeUtils.Hour2Second;
-        int nMinute = ((int)time - nHour * TimeUtils.Hour2Second) / 60;
-        int nSecond = ((int)time - nHour * TimeUtils.Hour2Second) - nMinute * 60;
+        int nMinute = ((int)time - nHour * TimeUtils.Hour2Second) / TimeUtils.Minute2Second;
+        int nSecond = ((int)time - nHour * TimeUtils.Hour2Second) - nMinute * TimeUtils.Minute2Second;
 
         Utils.StrBuilder.Clear ();
         if (nHour < 10) {
