@@ -58,8 +58,7 @@ public class TimeUtils {
     public static int GetRemainTime (DateTime endTime) {
         // Negative once endTime has passed; the cast truncates toward zero.
         var span = endTime - DateTime.Now;
-        var remain = (int)span.TotalSeconds;
-        return remain;
+        return (int)span.TotalSeconds;
     }
 
     static string m_timeDays = "";
