@@ -9,7 +9,7 @@ public enum ENState
 }
 
 /// <summary>
-/// Session ids, in this order: callers pass some of them as plain numbers.
+/// Session ids, in this order: requests carry them as ints.
 /// </summary>
 public enum SessionRoute
 {
